@@ -1,0 +1,40 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class Connecting : MonoBehaviour {
+
+	public UISprite loginWordSprite;
+	public UISprite loadingPic;
+
+	static Dictionary<string, int> bi;
+
+	// Use this for initialization
+	void Start () {
+		DebugManager.Log("Connecting.cs GameMain.LastScenes－－－"+GameMain.LastScenes);
+		switch (GameMain.LastScenes) {
+			case "StartGame":
+			case "JYLogin":
+			case "verify":
+			case "PhoneNumberLogin":
+				RegisterOrModify rom=null;
+				rom = this.gameObject.GetComponent<RegisterOrModify>();
+				if( rom != null)
+				{
+					Destroy(rom);
+				}
+					
+				ClickLoginBtn clickLoginBtn = null;
+				clickLoginBtn = this.gameObject.AddComponent<ClickLoginBtn>();
+				ClickLoginBtn.loginWordSprite = loginWordSprite;
+
+				clickLoginBtn.loadingPic=loadingPic;
+				break;
+		} 
+
+    }
+
+	// Update is called once per frame
+	void Update () {
+
+	}
+}

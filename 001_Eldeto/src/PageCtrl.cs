@@ -1,0 +1,41 @@
+using UnityEngine;
+
+public class PageCtrl : MonoBehaviour {
+    public int currPageIndex = 0;
+    public GameObject[] Pages;
+    /// <summary>
+    /// Each child of this object is a tab with "show" and "hide" children; Pages[i] is the page for
+    /// tab i, and entries beyond the array or null are skipped.
+    /// </summary>
+    public void ChangePage(int index)
+    {
+        // Clicking the tab already shown does nothing.
+        if (index == currPageIndex)
+        {
+            return;
+        }
+        Transform FindChild;
+        bool isShow = false;
+        for (int i = 0; i < transform.childCount; i++)
+        {
+            isShow = (i == index);
+            FindChild = transform.GetChild(i).FindChild("show");
+            FindChild.gameObject.SetActive(isShow);
+            FindChild = transform.GetChild(i).FindChild("hide");
+            FindChild.gameObject.SetActive(!isShow);
+
+            if (i < Pages.Length && Pages[i] != null)
+            {
+                Pages[i].SetActive(i == index);
+            }
+        }
+        currPageIndex = index;
+    }
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using Eldeto.Common;
+
+public class RegisterBack : MonoBehaviour
+{
+
+	void OnClick()
+	{
+		Register.isFromConnecting = false;
+		GameMain.LoadAppScenes("hall");
+	}
+}

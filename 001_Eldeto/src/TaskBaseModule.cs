@@ -1,0 +1,9 @@
+using Eldeto.Common;
+using Eldeto.Common.Utils;
+using UnityEngine;
+
+//所有通讯提交的基础类
+public class TaskBaseModule:BaseModule 
+{
+  
+}
