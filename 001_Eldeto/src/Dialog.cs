@@ -32,6 +32,10 @@ public class Dialog : MonoBehaviour
     {
         DialogFenrorex.Show(msg, target, title, btnwords, btnwordsLeft, isFillInfoBtnRight);
     }
+    public static GameObject Show(string msg, DialogFenrorex.ClickDelegate target)
+    {
+        return DialogFenrorex.Show(msg, target);
+    }
     public static GameObject Show(string msg)
     {
         return DialogFenrorex.Show(msg, null);

@@ -193,7 +193,7 @@ public class GameMsgHandleCenter
                     pai = null;
                 }
                 OfflineReComeIn.OpFlag = MjBaseDef.MJ_GRABTYPE_NULL;
-                if ((opFlag.Flag & MjBaseDef.MJ_GRABTYPE_PLAY) > 0 && opFlag.PlayedCard != MjUICardType.NULL)
+                if ((opFlag.Flag & MjBaseDef.MJ_GRABTYPE_PLAYCARD) > 0 && opFlag.PlayedCard != MjUICardType.NULL)
                 {
                     if (pai == null || pai.Count == 0)
                     {

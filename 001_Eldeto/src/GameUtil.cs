@@ -1,10 +1,6 @@
 using UnityEngine;
 using Eldeto.Common;
-using Eldeto.Common.RESTful;
 using Eldeto.Game.MaJiang.Base;
-using Eldeto.Game.MaJiang.Net;
-using Eldeto.Game.Comm;
-using Qarth;
 
 /// <summary>
 /// 游戏工具模块

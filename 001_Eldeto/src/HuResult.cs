@@ -1,7 +1,6 @@
 using System.Collections;
 using Eldeto.Common;
 using UnityEngine;
-using Qarth;
 using Eldeto.Game.MaJiang.Base;
 
 

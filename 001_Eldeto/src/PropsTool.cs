@@ -110,6 +110,7 @@ public struct WPServer_SayIconResp
 public struct WPServer_UserItemReq
 {
     public int iReserved;
+    public WPServer_UserItemReq(int reserved) { iReserved = reserved; }
 }
 
 public struct WPServer_UserItemResp
@@ -156,6 +157,7 @@ public struct WPServer_UseItemReq
     public int iItemID;
     public int iParam1;
     public int iParam2;
+    public WPServer_UseItemReq(int itemId, int p1, int p2) { iItemID = itemId; iParam1 = p1; iParam2 = p2; }
 }
 
 

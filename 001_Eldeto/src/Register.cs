@@ -2,7 +2,6 @@ using System;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Eldeto.Common;
-using Eldeto.User;
 
 public class Register : MonoBehaviour
 {

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Eldeto;
-using Eldeto.Debug;
 using Eldeto.Game;
 using Object=UnityEngine.Object;
 using Eldeto.Game.MaJiang.Base;
@@ -85,7 +84,7 @@ public class ScoreSetting : MonoBehaviour
         
         // A non-empty hand means the round has already been dealt, so no score dialog is opened
         // once cards are held.
-        if(GamingData.CardPlayers[GamingData.CurrentIdx].pai.shouzhong.MjList.Count>0)
+        if(GamingData.CardPlayers[(int)GamingData.CurrentIdx].pai.shouzhong.MjList.Count>0)
             return;
         GameObject Difen = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Game/ScoreSetting",typeof(GameObject))) as GameObject;
         Difen.transform.parent=UICamera.mainCamera.transform;
@@ -112,7 +111,7 @@ public class ScoreSetting : MonoBehaviour
             DebugManager.Log("----ShowAccept---isShow=true--");
             return;
         }
-        if(GamingData.CardPlayers[GamingData.CurrentIdx].pai.shouzhong.MjList.Count>0)
+        if(GamingData.CardPlayers[(int)GamingData.CurrentIdx].pai.shouzhong.MjList.Count>0)
             return;
         GameObject Difen = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Game/ScoreAccept",typeof(GameObject))) as GameObject;
         Difen.name = "ScoreAccept";

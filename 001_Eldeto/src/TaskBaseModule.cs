@@ -1,5 +1,4 @@
 using Eldeto.Common;
-using Eldeto.Common.Utils;
 using UnityEngine;
 
 //所有通讯提交的基础类

@@ -9,6 +9,7 @@ public class TaskData
     public const int USERTASK_COMPECTED = 2;	//------ 已完成	
     public const int USERTASK_INPRISE = 3;		//------ 已领奖	
     public const int USERTASK_CLOSE = 4;		//------ 已放弃
+    public enum UserTaskStatus { COMPLETE = USERTASK_COMPECTED, GOTTEN = USERTASK_INPRISE, GETTING = 5 } // GETTING: claim sent, client side only
 
     public const int TASK_AREATYPE_NORMAL = 0;					//常规类型任务
     public const int TASK_AREATYPE_ACHIEVEMENT = 1;	 //成就类型任务

@@ -1,4 +1,3 @@
-using Eldeto.Common.Plugin;
 using UnityEngine;
 
 namespace Eldeto.Game.MaJiang.Base

@@ -1,0 +1,123 @@
+using Eldeto.Game.MaJiang.Base;
+using UnityEngine;
+
+/// <summary>
+/// 准备: the ready button (PanelRoot/PrepareButton, its UIButtonMessage calls
+/// GameButtonMessager.Prepare), the ready countdown (PanelRoot/PrepareLeaveTime) and the ready
+/// marks in the waiting headers.
+/// </summary>
+public class PrepareUtil
+{
+    private static PrepareLeaveTime s_LeaveTime;
+
+    /// <summary>
+    /// A new round: nobody is ready, the ready button shows.
+    /// </summary>
+    public static void ini()
+    {
+        for (int i = 0; i < 4; i++)
+        {
+            if (GamingData.CardPlayers[i] != null)
+            {
+                GamingData.CardPlayers[i].prepared = false;
+            }
+        }
+        hidePreparedHint();
+        getPanelChild("PrepareLeaveTime").SetActive(false);
+        getPanelChild("PrepareButton").SetActive(true);
+    }
+
+    /// <summary>
+    /// Waits for the player to get ready: the button and the countdown.
+    /// </summary>
+    public static void Prepare()
+    {
+        if (GamingData.CardPlayers[(int)GamingData.CurrentIdx].prepared)
+        {
+            return;
+        }
+        getPanelChild("PrepareButton").SetActive(true);
+        GameObject time = getPanelChild("PrepareLeaveTime");
+        time.SetActive(true);
+        PrepareLeaveTime leaveTime = time.GetComponent<PrepareLeaveTime>();
+        // a countdown shown before counts again; a new one starts in its Start
+        if (leaveTime == s_LeaveTime)
+        {
+            leaveTime.BeginCount();
+        }
+        s_LeaveTime = leaveTime;
+    }
+
+    /// <summary>
+    /// Gets ready at once when the player has chosen to start automatically.
+    /// </summary>
+    public static void autoStart()
+    {
+        if (GameMain.IsAutoStart)
+        {
+            PrepareAction();
+        }
+    }
+
+    /// <summary>
+    /// The ready button: tells the server the player is ready.
+    /// </summary>
+    public static void PrepareAction()
+    {
+        UserInfo self = GamingData.CardPlayers[(int)GamingData.CurrentIdx];
+        if (self.prepared)
+        {
+            return;
+        }
+        self.prepared = true;
+        getPanelChild("PrepareButton").SetActive(false);
+        getPanelChild("PrepareLeaveTime").SetActive(false);
+
+        MsgUserReady msg = new MsgUserReady();
+        msg.Idx = GamingData.CurrentIdx;
+        MaJiangGameModule.Instance.SendMsg(msg);
+        showPreparedHint();
+    }
+
+    /// <summary>
+    /// The hand has begun: nothing of the getting ready stays on the table.
+    /// </summary>
+    public static void completePrepare()
+    {
+        getPanelChild("PrepareButton").SetActive(false);
+        getPanelChild("PrepareLeaveTime").SetActive(false);
+        hidePreparedHint();
+    }
+
+    public static void showPreparedHint()
+    {
+        for (int i = 0; i < 4; i++)
+        {
+            UserInfo user = GamingData.CardPlayers[i];
+            getMark(i).SetActive(user != null && !user.leave && user.prepared);
+        }
+    }
+
+    public static void hidePreparedHint()
+    {
+        for (int i = 0; i < 4; i++)
+        {
+            HideOnePreparedHint(i);
+        }
+    }
+
+    public static void HideOnePreparedHint(int seat)
+    {
+        getMark(seat).SetActive(false);
+    }
+
+    private static GameObject getMark(int seat)
+    {
+        return UserHeaderUtil.getHeader(UserHeaderUtil.UserHeaderPositionType.waiting, seat).Find("prepared").gameObject;
+    }
+
+    private static GameObject getPanelChild(string name)
+    {
+        return GameObject.Find("PanelRoot").transform.Find(name).gameObject;
+    }
+}
