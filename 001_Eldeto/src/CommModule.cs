@@ -165,6 +165,6 @@ public class CommModule : MonoBehaviour
 
     public void SendRoomLeft()
     {
-        RoomModule.Singleton.SendRoomLeft(0);
+        RoomModule.Singleton.SendRoomLeft((byte)WPServer_RoomLeft._TYPE.Normal);
     }
 }

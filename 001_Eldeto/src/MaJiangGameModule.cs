@@ -7,12 +7,6 @@ using Eldeto.Game.MaJiang.Base;
 /// </summary>
 public class MaJiangGameModule : BaseModule
 {
-    /// <summary>
-    /// Id of the body-less request a table sends when it is ready for the game's messages (scene
-    /// loaded, desk changed); the server answers with the table's users and state.
-    /// </summary>
-    public const uint MSG_ID_GET_GAME_INFO = 0x5000FF;
-
     private static readonly MaJiangGameModule s_Instance = new MaJiangGameModule();
 
     private bool m_IsGaming;
@@ -92,7 +86,7 @@ public class MaJiangGameModule : BaseModule
         // a game left on purpose is not to be re-entered from the hall
         GameMain.GAME_SERVER_ID = 0;
         GameMain.IsOfflineReIn = false;
-        RoomModule.Singleton.SendRoomLeft(0);
+        RoomModule.Singleton.SendRoomLeft((byte)WPServer_RoomLeft._TYPE.Normal);
     }
 
     /// <summary>
@@ -109,9 +103,13 @@ public class MaJiangGameModule : BaseModule
         GameState = state;
     }
 
+    /// <summary>
+    /// The table is ready for the game's messages (scene loaded, desk changed): a body-less request
+    /// the server answers with the table's users and state.
+    /// </summary>
     public void SendGetGameInfo()
     {
-        byte[] body = System.BitConverter.GetBytes(MSG_ID_GET_GAME_INFO);
+        byte[] body = System.BitConverter.GetBytes((uint)MessageCommand.GAME_GET_GAME_INFO);
         SendMsgUnknownStruct(body, (byte)MsgMainCode.MSG_MAIN_CODE_GAME, (byte)MsgSubCode.MSG_SUB_CODE_GAME);
     }
 

@@ -5,9 +5,6 @@ namespace Eldeto.Common
     /// </summary>
     public class RoomModule : BaseModule
     {
-        // request of FindSeatEx for a first seat (EM_CHANGE_SEAT asks for another table)
-        private const byte FIND_SEAT_NEW = 1;
-
         public static readonly RoomModule Singleton = new RoomModule();
 
         // set by FindSeat: the seat the reply names is entered at once
@@ -21,7 +18,7 @@ namespace Eldeto.Common
         public void FindSeat()
         {
             m_comeInOnSeat = true;
-            FindSeatEx(FIND_SEAT_NEW);
+            FindSeatEx(WP_WPServerFindSeatEx.OP.EM_FIND_SEAT);
         }
 
         public void SendRoomLeft(byte type)
