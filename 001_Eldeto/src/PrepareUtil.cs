@@ -2,16 +2,16 @@ using Eldeto.Game.MaJiang.Base;
 using UnityEngine;
 
 /// <summary>
-/// 准备: the ready button (PanelRoot/PrepareButton, its UIButtonMessage calls
-/// GameButtonMessager.Prepare), the ready countdown (PanelRoot/PrepareLeaveTime) and the ready
-/// marks in the waiting headers.
+/// 准备: the ready button (Camera/Anchor/PrepareButton, its UIButtonMessage calls
+/// GameButtonMessager.Prepare on PanelRoot), the ready countdown (Camera/Anchor/PrepareLeaveTime)
+/// and the ready marks in the waiting headers.
 /// </summary>
 public class PrepareUtil
 {
     private static PrepareLeaveTime s_LeaveTime;
 
     /// <summary>
-    /// A new round: nobody is ready, the ready button shows.
+    /// A new round (a table entered, a desk changed, a hand over): nobody is ready yet.
     /// </summary>
     public static void ini()
     {
@@ -23,8 +23,7 @@ public class PrepareUtil
             }
         }
         hidePreparedHint();
-        getPanelChild("PrepareLeaveTime").SetActive(false);
-        getPanelChild("PrepareButton").SetActive(true);
+        Prepare();
     }
 
     /// <summary>
@@ -36,8 +35,8 @@ public class PrepareUtil
         {
             return;
         }
-        getPanelChild("PrepareButton").SetActive(true);
-        GameObject time = getPanelChild("PrepareLeaveTime");
+        getAnchorChild("PrepareButton").SetActive(true);
+        GameObject time = getAnchorChild("PrepareLeaveTime");
         time.SetActive(true);
         PrepareLeaveTime leaveTime = time.GetComponent<PrepareLeaveTime>();
         // a countdown shown before counts again; a new one starts in its Start
@@ -70,8 +69,8 @@ public class PrepareUtil
             return;
         }
         self.prepared = true;
-        getPanelChild("PrepareButton").SetActive(false);
-        getPanelChild("PrepareLeaveTime").SetActive(false);
+        getAnchorChild("PrepareButton").SetActive(false);
+        getAnchorChild("PrepareLeaveTime").SetActive(false);
 
         MsgUserReady msg = new MsgUserReady();
         msg.Idx = GamingData.CurrentIdx;
@@ -84,8 +83,8 @@ public class PrepareUtil
     /// </summary>
     public static void completePrepare()
     {
-        getPanelChild("PrepareButton").SetActive(false);
-        getPanelChild("PrepareLeaveTime").SetActive(false);
+        getAnchorChild("PrepareButton").SetActive(false);
+        getAnchorChild("PrepareLeaveTime").SetActive(false);
         hidePreparedHint();
     }
 
@@ -116,8 +115,8 @@ public class PrepareUtil
         return UserHeaderUtil.getHeader(UserHeaderUtil.UserHeaderPositionType.waiting, seat).Find("prepared").gameObject;
     }
 
-    private static GameObject getPanelChild(string name)
+    private static GameObject getAnchorChild(string name)
     {
-        return GameObject.Find("PanelRoot").transform.Find(name).gameObject;
+        return UICamera.mainCamera.transform.Find("Anchor").Find(name).gameObject;
     }
 }

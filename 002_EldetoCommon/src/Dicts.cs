@@ -81,14 +81,10 @@ namespace Eldeto.Common
             }
         }
 
+        // every message type, the props structs of 001 included, is compiled into this assembly
         private static Type FindType(string name)
         {
-            foreach (System.Reflection.Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                Type t = a.GetType(name);
-                if (t != null) return t;
-            }
-            return null;
+            return typeof(Dicts).Assembly.GetType(name);
         }
     }
 }

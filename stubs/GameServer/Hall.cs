@@ -157,6 +157,8 @@ namespace EldetoServer
             c.Account = a;
             NextPrizeDay(a);
             user._userID = user.userID = a.Uid;
+            // a hand left by a lost connection: the client enters that room again at once
+            user.serverID = (uint)server.Tables.AwayRoom(a);
             user.bSex = a.Sex;
             user.NickName = a.Nick;
             user.wSort = base_def.SORT_ID;
@@ -464,17 +466,21 @@ namespace EldetoServer
                 c.Send(ret);
                 return;
             }
-            if (a.Coins < HttpStandIn.Levels[c.Room - 1][2])
+            Table back = server.Tables.Rejoin(c);
+            if (back == null && a.Coins < HttpStandIn.Levels[c.Room - 1][2])
             {
                 c.Send(new WPServer_ComeInRoomFail21 { bShowChargeDialog = 1 });
                 return;
             }
             SendGameData(c, a);
+            // the player's seat: a table and station while he is in a hand (re-entry), else none
             WPServer_Hall_UserData22 data = new WPServer_Hall_UserData22();
-            WPServer_Hall_UserData22_Node node = new WPServer_Hall_UserData22_Node { _userID = a.Uid };
+            WPServer_Hall_UserData22_Node node = new WPServer_Hall_UserData22_Node { _userID = a.Uid, roomID = back == null ? (ushort)0 : back.Number, roomStation = back == null ? (byte)0 : Table.Station };
             unsafe { data.bSize = (byte)MsgBuf.PutItems(data.dataInfo, base_def.CONST_LISTBUF_LEN, new[] { node }); }
             c.Send(data);
             c.Send(new WPServer_HallLogin_Ret());
+            if (back != null)
+                c.Send(new WP_WPServe_CutUser_Return { roomID = back.Number, roomStation = Table.Station });
         }
     }
 }

@@ -4,9 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
-using System.Runtime.CompilerServices;
-using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using Eldeto.Common;
@@ -86,6 +83,7 @@ namespace EldetoServer
             lock (connections)
                 foreach (Connection c in connections.ToArray())
                     c.Close();
+            Tables.CloseAll();
         }
 
         public Connection[] Connections
@@ -121,7 +119,7 @@ namespace EldetoServer
         {
             lock (connections)
                 connections.Remove(c);
-            Tables.Leave(c, false);
+            Tables.Lost(c);
         }
 
         internal void Dispatch(Connection c, byte idMain, byte idSub, byte[] body)
@@ -185,7 +183,7 @@ namespace EldetoServer
             byte[] head = new byte[8];
             try
             {
-                while (Read(head))
+                while (Read(head) && BitConverter.ToUInt16(head, 0) >= 8)
                 {
                     byte[] body = new byte[BitConverter.ToUInt16(head, 0) - 8];
                     if (!Read(body))
@@ -232,19 +230,7 @@ namespace EldetoServer
         /// <summary>Sends a game message: [uint MsgId][Pack()].</summary>
         public void SendGame(MsgBase msg)
         {
-            byte[] buf = new byte[4096];
-            int off = 4;
-            BitConverter.GetBytes(msg.MsgId).CopyTo(buf, 0);
-            msg.Pack(buf, ref off);
-            SendGame(buf, off);
-        }
-
-        /// <summary>Sends a game message body built by hand ([uint MsgId] first).</summary>
-        public void SendGame(byte[] buf, int len)
-        {
-            byte[] body = new byte[len];
-            Array.Copy(buf, body, len);
-            SendRaw(Server.GameMain, Server.GameSub, body);
+            SendRaw(Server.GameMain, Server.GameSub, MsgBase.ToWireBody(msg));
         }
 
         public void SendRaw(byte idMain, byte idSub, byte[] body)

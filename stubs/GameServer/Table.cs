@@ -1,6 +1,5 @@
 // Stand-in for the game server's tables: seats, the mahjong rules and a hand of the human and three seats of its own.
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
@@ -19,6 +18,7 @@ namespace EldetoServer
         readonly Server server;
         readonly Dictionary<Connection, Table> seated = new Dictionary<Connection, Table>();
         readonly Dictionary<Connection, Table> reserved = new Dictionary<Connection, Table>();
+        readonly Dictionary<Account, Table> away = new Dictionary<Account, Table>();
         int nextNumber;
 
         public Tables(Server server)
@@ -34,7 +34,71 @@ namespace EldetoServer
         public int Players(int room)
         {
             lock (seated)
-                return seated.Values.Count(t => t.Room == room) * 4;
+                return seated.Values.Concat(away.Values).Count(t => t.Room == room) * 4;
+        }
+
+        /// <summary>The room of the hand the account left by losing its connection, 0 when none.</summary>
+        public int AwayRoom(Account a)
+        {
+            Table t;
+            lock (seated)
+                return away.TryGetValue(a, out t) ? t.Room : 0;
+        }
+
+        /// <summary>Seats the connection again at the hand its account left (re-entry); null when there is none in its room.</summary>
+        public Table Rejoin(Connection c)
+        {
+            Table t;
+            lock (seated)
+            {
+                if (!away.TryGetValue(c.Account, out t) || t.Room != c.Room)
+                    return null;
+                away.Remove(c.Account);
+                seated[c] = t;
+            }
+            t.Rejoin(c);
+            return t;
+        }
+
+        /// <summary>A lost connection: a hand under way goes on without its player (the server plays for him) until he comes back.</summary>
+        public void Lost(Connection c)
+        {
+            Table t;
+            lock (seated)
+            {
+                reserved.Remove(c);
+                if (seated.TryGetValue(c, out t) && t.Playing)
+                {
+                    seated.Remove(c);
+                    away[t.Human] = t;
+                    t.Away();
+                    return;
+                }
+            }
+            Leave(c, false);
+        }
+
+        /// <summary>Ends every table (the servers stop).</summary>
+        public void CloseAll()
+        {
+            List<Table> all;
+            lock (seated)
+            {
+                all = seated.Values.Concat(away.Values).Concat(reserved.Values).ToList();
+                seated.Clear();
+                away.Clear();
+                reserved.Clear();
+            }
+            foreach (Table t in all)
+                t.Close();
+        }
+
+        /// <summary>A table that ended drops out of the tables.</summary>
+        public void Ended(Table t)
+        {
+            lock (seated)
+                if (away.ContainsKey(t.Human) && away[t.Human] == t)
+                    away.Remove(t.Human);
         }
 
         Table NewTable(Connection c)
@@ -116,7 +180,7 @@ namespace EldetoServer
             lock (seated)
                 seated.TryGetValue(c, out t);
             if (t != null)
-                t.Post(m);
+                t.Post(c, m);
         }
     }
 
@@ -158,16 +222,20 @@ namespace EldetoServer
         public readonly byte Number;
         public readonly Account Human;
         readonly Server server;
-        readonly Connection conn;
         readonly Seat[] seats = new Seat[4];
-        readonly BlockingCollection<MsgBase> inbox = new BlockingCollection<MsgBase>();
-        readonly ManualResetEvent closed = new ManualResetEvent(false);
+        // the table's thread holds sync except while it waits; requests queue in inbox
+        readonly object sync = new object();
+        readonly Queue<MsgBase> inbox = new Queue<MsgBase>();
         readonly Random rnd;
         readonly int baseScore;
+        Connection conn, rejoining;
         List<byte> wall;
-        int banker = -1;
-        volatile bool trust;
+        int banker = -1, turn;
+        bool trust, closed;
         Thread thread;
+
+        /// <summary>A hand is under way.</summary>
+        public bool Playing { get; private set; }
 
         public Table(Server server, Connection conn, int room, byte number)
         {
@@ -196,92 +264,200 @@ namespace EldetoServer
             return m;
         }
 
-        /// <summary>A game message of the human: the first GetGameInfo starts the table, a trust request is echoed at once.</summary>
-        public void Post(MsgBase m)
+        /// <summary>
+        /// A game message of the human: the first GetGameInfo starts the table, after a re-entry it brings the
+        /// table's state; a trust request is echoed at once.
+        /// </summary>
+        public void Post(Connection c, MsgBase m)
         {
-            if (m is MsgGetGameInfo)
+            lock (sync)
             {
-                lock (inbox)
-                    if (thread == null)
+                if (m is MsgGetGameInfo)
+                {
+                    bool back = rejoining == c;
+                    if (back)
+                    {
+                        conn = c;
+                        rejoining = null;
+                        trust = false;
+                    }
+                    // a hand that ended before the player came back: the table starts again
+                    if (thread == null || back && !thread.IsAlive)
                     {
                         thread = new Thread(Run) { IsBackground = true, Name = "table " + Number };
                         thread.Start();
                     }
-                return;
+                    else if (back)
+                        SendState();
+                    return;
+                }
+                MsgTrustBtn t = m as MsgTrustBtn;
+                if (t != null)
+                {
+                    trust = t.IsTrust;
+                    Send(new MsgTrustBtn { IsTrust = t.IsTrust, Seat = (SitDirection)Me });
+                }
+                inbox.Enqueue(m);
+                Monitor.PulseAll(sync);
             }
-            MsgTrustBtn t = m as MsgTrustBtn;
-            if (t != null)
-            {
-                trust = t.IsTrust;
-                Send(new MsgTrustBtn { IsTrust = t.IsTrust, Seat = (SitDirection)Me });
-            }
-            if (!inbox.IsAddingCompleted)
-                inbox.Add(m);
         }
 
         public void Close()
         {
-            closed.Set();
-            inbox.CompleteAdding();
+            lock (sync)
+            {
+                closed = true;
+                Monitor.PulseAll(sync);
+            }
+        }
+
+        /// <summary>The player lost his connection: the server plays for him.</summary>
+        public void Away()
+        {
+            lock (sync)
+            {
+                conn = null;
+                trust = true;
+                Monitor.PulseAll(sync);
+            }
+        }
+
+        /// <summary>The player is back; the table talks to him again once his game scene asks (GetGameInfo).</summary>
+        public void Rejoin(Connection c)
+        {
+            lock (sync)
+                rejoining = c;
         }
 
         void Send(MsgBase m)
         {
-            conn.SendGame(m);
+            if (conn != null)
+                conn.SendGame(m);
+        }
+
+        /// <summary>Sends a hall (main 3) struct to the player.</summary>
+        void SendHall(object m)
+        {
+            if (conn != null)
+                conn.Send(m);
+        }
+
+        /// <summary>A hall notice without body: (3,84) a game begins, (3,85) it ended.</summary>
+        void Notice(byte sub)
+        {
+            if (conn != null)
+                conn.SendRaw(Pub.MAIN_CLT2HALL, sub, new byte[0]);
         }
 
         void Pause(int ms)
         {
-            if (closed.WaitOne(ms))
+            DateTime end = DateTime.Now.AddMilliseconds(ms);
+            for (int left = ms; left > 0 && !closed; left = (int)(end - DateTime.Now).TotalMilliseconds)
+                Monitor.Wait(sync, left);
+            if (closed)
                 throw new ClosedException();
         }
 
         void Run()
         {
-            try
+            lock (sync)
             {
-                for (int s = 0; s < 4; s++)
-                    if (s != Me)
-                        conn.Send(ComeIn(s));
-                Send(new MsgBaseScore { Score = (uint)baseScore });
-                while (true)
+                try
                 {
-                    for (int s = 0; s < 4; s++)
-                        if (s != Me)
-                            Send(new MsgUserReady { Idx = (SitDirection)s });
-                    while (!(Take() is MsgUserReady)) { }
-                    Send(new MsgUserReady { Idx = (SitDirection)Me });
-                    if (!PlayHand())
-                        return;
+                    Seats();
+                    while (true)
+                    {
+                        while (!(Take() is MsgUserReady)) { }
+                        Send(new MsgUserReady { Idx = (SitDirection)Me });
+                        if (!PlayHand() || conn == null)
+                            return;
+                        for (int s = 0; s < 4; s++)
+                            if (s != Me)
+                                Send(new MsgUserReady { Idx = (SitDirection)s });
+                    }
+                }
+                catch (ClosedException) { }
+                catch (Exception e) { Console.Out.WriteLine("table {0} error: {1}", Number, e); }
+                finally
+                {
+                    Playing = false;
+                    server.Hall.BoxRun(Human, false);
+                    server.Tables.Ended(this);
                 }
             }
-            catch (ClosedException) { }
-            catch (InvalidOperationException) { }
-            catch (Exception e) { Console.Out.WriteLine("table {0} error: {1}", Number, e); }
-            finally { server.Hall.BoxRun(Human, false); }
+        }
+
+        /// <summary>The other seats, the base score and their ready marks.</summary>
+        void Seats()
+        {
+            for (int s = 0; s < 4; s++)
+                if (s != Me)
+                    SendHall(ComeIn(s));
+            Send(new MsgBaseScore { Score = (uint)baseScore });
+            for (int s = 0; s < 4; s++)
+                if (s != Me && !Playing)
+                    Send(new MsgUserReady { Idx = (SitDirection)s });
+        }
+
+        /// <summary>The table as it is, for a player who comes back in the middle of a hand.</summary>
+        void SendState()
+        {
+            Seats();
+            if (!Playing)
+                return;
+            Send(new MsgMjExtendInfo { Banker = (SitDirection)banker, LeftTimeOut = TurnSeconds, BaseScore = (uint)baseScore, MyOperFlag = MjBaseDef.MJ_GRABTYPE_NULL, Turn = (SitDirection)turn });
+            MsgMjPlayCardInfo info = new MsgMjPlayCardInfo { CardHand = new MjUICardList[4], CardRiver = new MjUICardList[4], CardPiles = new MjPileInfoList[4] };
+            MsgUserName names = new MsgUserName();
+            for (int s = 0; s < 4; s++)
+            {
+                Seat seat = seats[s];
+                info.CardHand[s] = new MjUICardList(s == Me ? Sorted(seat.All).ToArray() : Enumerable.Repeat(BACK, seat.All.Count).ToArray());
+                info.CardRiver[s] = new MjUICardList(seat.River.ToArray());
+                info.CardPiles[s] = new MjPileInfoList(seat.Melds.Select(g => new MjPileInfo { OperType = g.Type, Card = (MjUICardType)g.Card, FromSeat = (SitDirection)g.From, Owner = (SitDirection)s }).ToArray());
+                names[(SitDirection)s] = seat.Nick;
+            }
+            Send(info);
+            Send(names);
+            Send(new MsgGameState { GameState = MjGameStateType.PlayCard });
+            Send(new MsgShowWallNum { Num = wall.Count });
+            Send(new MsgGameSetTurn { NewTurn = (SitDirection)turn, Timeout = TurnSeconds });
         }
 
         MsgBase Take()
         {
-            MsgBase m;
-            if (!inbox.TryTake(out m, -1))
-                throw new ClosedException();
-            return m;
+            while (inbox.Count == 0)
+            {
+                if (closed)
+                    throw new ClosedException();
+                Monitor.Wait(sync);
+            }
+            return inbox.Dequeue();
         }
 
-        /// <summary>Waits for a request of the human that accept takes; null when he is on trust (the server plays for him).</summary>
+        /// <summary>
+        /// Waits for a request of the human that accept takes; null when he is on trust or away (the server
+        /// plays for him, at once while he is away).
+        /// </summary>
         MsgBase Ask(Func<MsgBase, bool> accept)
         {
             while (true)
             {
                 if (trust)
                 {
-                    Pause(server.BotDelay);
+                    if (conn != null)
+                        Pause(server.BotDelay);
                     return null;
                 }
-                MsgBase m = Take();
-                if (!(m is MsgTrustBtn) && accept(m))
-                    return m;
+                if (inbox.Count > 0)
+                {
+                    MsgBase m = inbox.Dequeue();
+                    if (!(m is MsgTrustBtn) && accept(m))
+                        return m;
+                }
+                else if (closed)
+                    throw new ClosedException();
+                else
+                    Monitor.Wait(sync);
             }
         }
 
@@ -302,7 +478,9 @@ namespace EldetoServer
             }
             if (banker < 0)
                 banker = rnd.Next(4);
-            seats[Me].Money = Human.Coins;
+            Playing = true;
+            lock (Human)
+                seats[Me].Money = Human.Coins;
             MsgUserName names = new MsgUserName();
             for (int s = 0; s < 4; s++)
             {
@@ -318,8 +496,8 @@ namespace EldetoServer
             Send(new MsgGameBegin2 { Banker = (SitDirection)banker });
             // the hall's game-begin notice (3,84) and the treasure box's time (3,162)
             server.Hall.BoxRun(Human, true);
-            conn.SendRaw(Pub.MAIN_CLT2HALL, 84, new byte[0]);
-            conn.Send(new WPServer_GameBegin_Resp { dwServerID = (uint)Room, wRoomID = Number, iTimeLeft = server.Hall.BoxLeft(Human) });
+            Notice(84);
+            SendHall(new WPServer_GameBegin_Resp { dwServerID = (uint)Room, wRoomID = Number, iTimeLeft = server.Hall.BoxLeft(Human) });
             Send(new MsgMjDice { Dice1 = rnd.Next(1, 7), Dice2 = rnd.Next(1, 7) });
             for (int s = 0; s < 4; s++)
                 for (int k = 0; k < 13; k++)
@@ -420,7 +598,7 @@ namespace EldetoServer
         /// <summary>The turns until the wall is empty (-1) or a seat wins (its seat).</summary>
         int Play()
         {
-            int turn = banker;
+            turn = banker;
             bool draw = false;
             while (true)
             {
@@ -695,31 +873,34 @@ namespace EldetoServer
             for (int s = 0; s < 4; s++)
             {
                 int total = win[s] + lose[s] + cj[s] + pig[s];
-                int coins = total * baseScore;
-                if (s == Me && Human.Coins + coins < 0)
-                    coins = -Human.Coins;
+                int coins = Math.Max(total * baseScore, -seats[s].Money);
                 result[s] = new MjBaseResult { FangPao = hu != null && hu[s] != null ? hu[s].FangPao : 0, HuCard = hu != null && hu[s] != null ? hu[s].HuCard : MjUICardType.NULL,
                     HuType = hu != null && hu[s] != null ? hu[s].HuType : HuTypes.NULL, Score = coins,
                     ExtendDefine = new MjBaseResult.ExtendInfo { TotalScore = total, LoseScore = lose[s], CjScore = cj[s], PigScore = pig[s] } };
                 seats[s].Money += coins;
             }
             hu = null;
-            Human.Coins = seats[Me].Money;
-            Human.Games++;
-            if (result[Me].Score > 0)
-                Human.Wins++;
+            Playing = false;
+            lock (Human)
+            {
+                Human.Coins = Math.Max(0, Human.Coins + result[Me].Score);
+                seats[Me].Money = Human.Coins;
+                Human.Games++;
+                if (result[Me].Score > 0)
+                    Human.Wins++;
+            }
             if (winner >= 0)
                 banker = winner;
             server.Hall.BoxRun(Human, false);
-            conn.SendRaw(Pub.MAIN_CLT2HALL, 85, new byte[0]);
+            Notice(85);
             Pause(server.BotDelay * 3);
             Send(new MsgGameState { GameState = MjGameStateType.GameEnd });
             Send(new MsgMjGameResult { HuRstList = result });
             for (int s = 0; s < 4; s++)
-                conn.Send(new WP_WPServerUpdateScoreMoney { _userID = seats[s].Uid, eMoney = seats[s].Money });
+                SendHall(new WP_WPServerUpdateScoreMoney { _userID = seats[s].Uid, eMoney = seats[s].Money });
             if (Human.Coins >= HttpStandIn.Levels[Room - 1][2])
                 return true;
-            conn.Send(new WPServer_YouLeftRoom_Score());
+            SendHall(new WPServer_YouLeftRoom_Score());
             return false;
         }
 

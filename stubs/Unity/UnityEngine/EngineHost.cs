@@ -321,7 +321,7 @@ namespace UnityEngine
             lock (types)
                 if (types.TryGetValue(className, out found))
                     return found;
-            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+            foreach (Assembly a in System.Runtime.Loader.AssemblyLoadContext.GetLoadContext(typeof(EngineHost).Assembly).Assemblies)
                 foreach (Type t in GetTypes(a))
                     if (t.Name == className && typeof(Component).IsAssignableFrom(t))
                     {
@@ -491,7 +491,7 @@ namespace UnityEngine
 
         internal static void SetParent(Transform t, Transform parent)
         {
-            if (t.m_Parent == parent)
+            if (t.m_Parent == parent || parent == t) // Unity refuses a transform as its own parent
                 return;
             GameObject go = t.m_GameObject;
             bool was = go.activeInHierarchy;
