@@ -212,13 +212,13 @@ public class GameMsgHandleCenter
     {
         MsgGameState stateMsg = msg as MsgGameState;
 
-         // The change-three-cards state is shown as dealing; only states up to dealing are applied
+         // The change-three-cards state is shown as dealing; states up to play are applied
          // directly.
          if (stateMsg.GameState == MjGameStateType.Change3Cards)
         {
             MaJiangGameModule.Instance.SetGameState(MjGameStateType.DealBaseCard);
         }
-         else if (stateMsg.GameState <= MjGameStateType.DealBaseCard)
+         else if (stateMsg.GameState <= MjGameStateType.PlayCard)
         {
             // The pig check is added only on the first entry into play, not on repeated play-state
             // messages.
