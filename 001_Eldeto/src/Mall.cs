@@ -327,7 +327,7 @@ public class Mall : MonoBehaviour {
 			};
 			if(_CheckCoin[3]==0){
 				_CheckCoin[3]=1;
-				HallModule.Singleton.RegisterMsgHandler(_hanlder);
+				HallModule.Singleton.RegisterMsgHandler(_hanlder, null, false);
 			}
 		}
 	}

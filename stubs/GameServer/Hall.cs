@@ -61,7 +61,6 @@ namespace EldetoServer
             server.On<WPServer_FetchPrise>((c, m) => FetchPrize(c, m.dwUserID, m.lAskID, m.iCategory, m.iPriseType, m.iPriseNum));
             server.On<WPServer_FetchPriseAck>((c, m) => FetchPrize(c, m.dwUserID, m.lAskID, m.iCategory, m.iPriseType, m.iPriseNum));
             server.On<WPServer_ClickWealthBox>(OnClickWealthBox);
-            server.On<WPServer_HALL_UserChat>((c, m) => c.Send(m));
             server.On<WPServer_CONNECT_GS_SIMPLE>(OnConnectGameServer);
             server.On<WPServer_HallLogin>(OnHallLogin);
         }
@@ -228,8 +227,8 @@ namespace EldetoServer
                 lock (accounts)
                 {
                     a = AddAccount("", m.Password);
-                    a.Name = "GOLD" + a.Uid;
-                    a.Nick = "游客" + a.Uid;
+                    // a guest's name and nickname both start with GOLD, which is what lets RegisterInfo edit them
+                    a.Name = a.Nick = "GOLD" + a.Uid;
                 }
                 res.LoginName = a.Name;
                 res.NickName = a.Nick;
@@ -259,6 +258,12 @@ namespace EldetoServer
                 {
                     res.iRes = 3;
                     res.FailInfo = "帐号已存在";
+                }
+                else if (m.LoginName.Length > 0 && (!a.Name.StartsWith("GOLD") || m.LoginName.StartsWith("GOLD")))
+                {
+                    // a guest's GOLD* name is changed once, to a name of his own
+                    res.iRes = 4;
+                    res.FailInfo = "帐号不能修改";
                 }
                 else
                 {

@@ -46,7 +46,10 @@ namespace EldetoServer
         public readonly Tables Tables;
         /// <summary>Pause before each move of the server's own seats, in milliseconds.</summary>
         public int BotDelay = 300;
-        public int Seed { get; private set; }
+        /// <summary>Pause after the three tiles are swapped, while the client shows the dice, the swap and the tiles received, in milliseconds.</summary>
+        public int SwapDelay = 9500;
+        /// <summary>The seed each new table shuffles its walls with (&lt; 0: at random); a test may set another.</summary>
+        public int Seed { get; set; }
         public int Port { get { return ((IPEndPoint)listener.LocalEndpoint).Port; } }
         public int HttpPort { get { return http.Port; } }
 

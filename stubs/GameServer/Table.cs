@@ -28,6 +28,7 @@ namespace EldetoServer
             server.On<WP_WPServer_ComeInRoom>(OnComeInRoom);
             server.On<WPServer_RoomLeft>((c, m) => { Leave(c, true); c.Send(new WPServer_YouLeftRoom()); });
             server.On<WP_WPServe_User_CutGameServer>((c, m) => { Leave(c, true); c.Send(new WP_WPServe_User_CutGameServer_Ret()); });
+            server.On<WPServer_HALL_UserChat>(OnChat);
         }
 
         /// <summary>The players (humans and the server's seats) at the tables of a room.</summary>
@@ -122,6 +123,7 @@ namespace EldetoServer
             c.Send(new WP_WPServerFindSeatRes { byRoomID = t.Number, byRoomStation = Table.Station });
             if (m.byRequest == WP_WPServerFindSeatEx.OP.EM_CHANGE_SEAT)
             {
+                t.Joined = true;
                 lock (seated)
                     reserved[c] = t;
                 return;
@@ -174,6 +176,17 @@ namespace EldetoServer
             t.Close();
         }
 
+        /// <summary>Chat goes to the table (back to the speaker too); a seat of the table answers.</summary>
+        void OnChat(Connection c, WPServer_HALL_UserChat m)
+        {
+            Table t;
+            c.Send(m);
+            lock (seated)
+                seated.TryGetValue(c, out t);
+            if (t != null)
+                t.Answer(m.ChatString);
+        }
+
         public void OnGameMessage(Connection c, MsgBase m)
         {
             Table t;
@@ -193,8 +206,9 @@ namespace EldetoServer
         public const byte Station = 3;
         const int Me = Station - 1;
         const byte NULL = (byte)MjUICardType.NULL, BACK = (byte)MjUICardType.BACK;
-        const int TurnSeconds = 15;
+        static readonly byte[] Timeouts = { 15, 20, 30 };
         static readonly string[] BotNames = { "东风", "南风", "西风", "北风" };
+        static readonly string[] Phrases = { "大家好，很高兴见到各位！", "今天手气真不错！" };
 
         class Meld
         {
@@ -227,15 +241,17 @@ namespace EldetoServer
         readonly object sync = new object();
         readonly Queue<MsgBase> inbox = new Queue<MsgBase>();
         readonly Random rnd;
-        readonly int baseScore;
+        int baseScore, turnSeconds = 15;
         Connection conn, rejoining;
         List<byte> wall;
         int banker = -1, turn;
-        bool trust, closed;
+        bool trust, closed, priced;
         Thread thread;
 
         /// <summary>A hand is under way.</summary>
         public bool Playing { get; private set; }
+        /// <summary>The human came by changing desk: the table's seats were there and its first seat set the base score.</summary>
+        public bool Joined;
 
         public Table(Server server, Connection conn, int room, byte number)
         {
@@ -302,6 +318,14 @@ namespace EldetoServer
             }
         }
 
+        /// <summary>The seat after the human answers a chat with a quick phrase of its own, a moment later.</summary>
+        public void Answer(string said)
+        {
+            string phrase = said == Phrases[0] ? Phrases[1] : Phrases[0];
+            uint uid = seats[(Me + 1) % 4].Uid;
+            System.Threading.Tasks.Task.Delay(server.BotDelay * 4).ContinueWith(_ => SendHall(new WPServer_HALL_UserChat(uid, phrase, 0, 0, 0)));
+        }
+
         public void Close()
         {
             lock (sync)
@@ -365,9 +389,15 @@ namespace EldetoServer
                 try
                 {
                     Seats();
+                    AskPrice();
                     while (true)
                     {
-                        while (!(Take() is MsgUserReady)) { }
+                        for (bool ready = false; !ready || !priced; )
+                        {
+                            MsgBase m = Take();
+                            ready |= m is MsgUserReady;
+                            SetPrice(m as MsgUserScoreSetting);
+                        }
                         Send(new MsgUserReady { Idx = (SitDirection)Me });
                         if (!PlayHand() || conn == null)
                             return;
@@ -399,13 +429,46 @@ namespace EldetoServer
                     Send(new MsgUserReady { Idx = (SitDirection)s });
         }
 
+        /// <summary>
+        /// The base score and turn time, once per table: the first to sit sets them (the human at a new table:
+        /// NN_GAME_SET_PRICE_REQUEST); who joins a table accepts or refuses what its first seat set (_USER).
+        /// </summary>
+        void AskPrice()
+        {
+            if (priced)
+                return;
+            if (Joined)
+            {
+                priced = true;
+                Send(new MsgUserScoreSetting { BaseScore = (uint)baseScore, TimeOut = (byte)turnSeconds, UserIdx = (SitDirection)0 });
+            }
+            else
+                Send(new MsgRequstBaseScoreSetting { CanSetScores = Prices(), CanSetTimeout = Timeouts });
+        }
+
+        /// <summary>The scores offered: the room's base score, twice and five times it.</summary>
+        uint[] Prices()
+        {
+            uint b = (uint)HttpStandIn.Levels[Room - 1][1];
+            return new uint[] { b, 2 * b, 5 * b };
+        }
+
+        void SetPrice(MsgUserScoreSetting m)
+        {
+            if (priced || m == null || !Prices().Contains(m.BaseScore) || !Timeouts.Contains(m.TimeOut))
+                return;
+            baseScore = (int)m.BaseScore;
+            turnSeconds = m.TimeOut;
+            priced = true;
+        }
+
         /// <summary>The table as it is, for a player who comes back in the middle of a hand.</summary>
         void SendState()
         {
             Seats();
             if (!Playing)
                 return;
-            Send(new MsgMjExtendInfo { Banker = (SitDirection)banker, LeftTimeOut = TurnSeconds, BaseScore = (uint)baseScore, MyOperFlag = MjBaseDef.MJ_GRABTYPE_NULL, Turn = (SitDirection)turn });
+            Send(new MsgMjExtendInfo { Banker = (SitDirection)banker, LeftTimeOut = turnSeconds, BaseScore = (uint)baseScore, MyOperFlag = MjBaseDef.MJ_GRABTYPE_NULL, Turn = (SitDirection)turn });
             MsgMjPlayCardInfo info = new MsgMjPlayCardInfo { CardHand = new MjUICardList[4], CardRiver = new MjUICardList[4], CardPiles = new MjPileInfoList[4] };
             MsgUserName names = new MsgUserName();
             for (int s = 0; s < 4; s++)
@@ -420,7 +483,7 @@ namespace EldetoServer
             Send(names);
             Send(new MsgGameState { GameState = MjGameStateType.PlayCard });
             Send(new MsgShowWallNum { Num = wall.Count });
-            Send(new MsgGameSetTurn { NewTurn = (SitDirection)turn, Timeout = TurnSeconds });
+            Send(new MsgGameSetTurn { NewTurn = (SitDirection)turn, Timeout = turnSeconds });
         }
 
         MsgBase Take()
@@ -563,6 +626,7 @@ namespace EldetoServer
                 }
             }
             Send(new MsgShowChangeCard { ChangedCards = Cards(given[(Me + from) % 4]) });
+            Pause(server.SwapDelay);
         }
 
         /// <summary>Three tiles of the suit with the fewest tiles (at least 3).</summary>
@@ -612,7 +676,7 @@ namespace EldetoServer
                     Send(new MsgShowWallNum { Num = wall.Count });
                 }
                 draw = true;
-                Send(new MsgGameSetTurn { NewTurn = (SitDirection)turn, Timeout = TurnSeconds });
+                Send(new MsgGameSetTurn { NewTurn = (SitDirection)turn, Timeout = turnSeconds });
                 byte discard;
                 if (turn == Me)
                 {
@@ -635,7 +699,10 @@ namespace EldetoServer
                 seat.River.Add(discard);
                 Send(new MsgMjPlayCard { Turn = (SitDirection)turn, Card = (MjUICardType)discard });
                 if (turn == Me)
+                {
                     SendTing();
+                    Send(new MsgFlowerPig { IsPig = IsPig(seat) });
+                }
                 else
                 {
                     int claim = Claim(turn, discard);
@@ -849,7 +916,7 @@ namespace EldetoServer
                 for (int s = 0; s < 4; s++)
                 {
                     List<byte> all = seats[s].All;
-                    pigs[s] = all.Concat(seats[s].Melds.Select(g => g.Card)).Select(t => t / 10).Distinct().Count() == 3;
+                    pigs[s] = IsPig(seats[s]);
                     best[s] = pigs[s] ? 0 : Enumerable.Range(0, 29).Select(t => HuType(new List<byte>(all) { (byte)t }, seats[s].Melds)).Where(h => h != HuTypes.NULL).Select(Fan).DefaultIfEmpty(0).Max();
                 }
                 for (int s = 0; s < 4; s++)
@@ -868,6 +935,7 @@ namespace EldetoServer
                             cj[o] += best[o];
                         }
                     }
+                Send(new MsgFlowerPig { IsPig = pigs[Me] });
             }
             MjBaseResult[] result = new MjBaseResult[4];
             for (int s = 0; s < 4; s++)
@@ -904,6 +972,12 @@ namespace EldetoServer
             return false;
         }
 
+        /// <summary>花猪: the seat holds tiles of all three suits.</summary>
+        static bool IsPig(Seat seat)
+        {
+            return seat.All.Concat(seat.Melds.Select(g => g.Card)).Select(t => t / 10).Distinct().Count() == 3;
+        }
+
         /// <summary>The fan of a hu type, as the client counts it.</summary>
         static int Fan(HuTypes t)
         {
@@ -911,8 +985,8 @@ namespace EldetoServer
         }
 
         /// <summary>
-        /// The hu of a concealed hand (with the winning tile) and its sets: 4 sets and a pair, of at most two
-        /// suits (one suit is lacking). BASE, QING (one suit), DDH (pungs only), QINGDDH; NULL for no hu.
+        /// The hu of a concealed hand (with the winning tile) and its sets: 4 sets and a pair, or seven pairs, of
+        /// at most two suits (one suit is lacking). BASE, QING (one suit), DDH (pungs only), QINGDDH; NULL for no hu.
         /// </summary>
         static HuTypes HuType(List<byte> hand, List<Meld> melds)
         {
@@ -922,9 +996,10 @@ namespace EldetoServer
             int[] c = new int[29];
             foreach (byte t in hand)
                 c[t]++;
-            if (suits > 2 || !Sets(c, true, false))
+            bool pairs = hand.Count == 14 && c.All(x => x % 2 == 0);
+            if (suits > 2 || !pairs && !Sets(c, true, false))
                 return HuTypes.NULL;
-            bool pungs = Sets(c, true, true);
+            bool pungs = !pairs && Sets(c, true, true);
             return suits == 1 ? (pungs ? HuTypes.QINGDDH : HuTypes.QING) : pungs ? HuTypes.DDH : HuTypes.BASE;
         }
 

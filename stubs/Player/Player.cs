@@ -87,6 +87,8 @@ namespace EldetoPlayer
                 cam.AddComponent<GlobalInit>();
                 Obj("Camera/Anchor/Register/headPic");
                 Obj("Camera/Anchor/Register/Label_pw");
+                Obj("Camera/Anchor/Register/Username_edit");
+                Obj("Camera/Anchor/Register/Nickname_edit");
                 Register register = Obj("Camera/Anchor/Register").AddComponent<Register>();
                 register.u_manCheckbox.radioButtonRoot = register.transform;
                 register.u_womanCheckbox.radioButtonRoot = register.transform;
@@ -95,11 +97,20 @@ namespace EldetoPlayer
             { "modifyPwScene", delegate
             {
                 UiCamera().AddComponent<CommModule>();
-                Obj("Camera/Anchor/ModifyPW").AddComponent<ModifyPW>();
+                ModifyPW pw = Obj("Camera/Anchor/ModifyPW").AddComponent<ModifyPW>();
+                pw.SetPW_Input.transform.parent = pw.setPanel.transform;
+                pw.OldPw_Input.transform.parent = pw.ModifyPanel.transform;
+                pw.NewPw_Input.transform.parent = pw.ModifyPanel.transform;
             } },
             { "help", delegate
             {
+                // Tabs Top/rule, Top/question, Top/about and their pages main/content_*; the rule tab is selected.
                 UiCamera();
+                foreach (string tab in new string[] { "rule", "question", "about" })
+                {
+                    Obj("Camera/Anchor/Help/Top/" + tab).AddComponent<UISprite>().spriteName = tab + (tab == "rule" ? "_1" : "_2");
+                    Obj("Camera/Anchor/Help/main/content_" + tab).SetActive(tab == "rule");
+                }
                 Obj("Camera/Anchor/Help").AddComponent<Help>();
             } },
             { "game", delegate
@@ -150,6 +161,17 @@ namespace EldetoPlayer
             { "WelraTia/Prefabs/Mall", new Type[] { typeof(Mall) } },
         };
 
+        /// <summary>Prefab path -> fills in the widgets under it that the code reaches by GetComponentsInChildren or GameObject.Find.</summary>
+        public static readonly Dictionary<string, Action<GameObject>> PrefabContent = new Dictionary<string, Action<GameObject>>
+        {
+            // the base score dialog: three score and three turn-time buttons, each label's text is its value
+            { "Prefabs/Game/ScoreSetting", p => Widgets<UILabel>(p, "Score/score1/Label", "Score/score2/Label", "Score/score3/Label", "Time/time1/Label", "Time/time2/Label", "Time/time3/Label") },
+            { "Prefabs/Game/ScoreAccept", p => Widgets<UILabel>(p, "Number/Score", "Number/Time") },
+            // the swap's four heaps of three tiles
+            { "Prefabs/Game/Change3Cards", p => Widgets<UISprite>(p, "u_Top/mj1", "u_Top/mj2", "u_Top/mj3", "u_Bottom/mj1", "u_Bottom/mj2", "u_Bottom/mj3",
+                "u_Left/mj1", "u_Left/mj2", "u_Left/mj3", "u_Right/mj1", "u_Right/mj2", "u_Right/mj3") },
+        };
+
         public TextWriter Out = TextWriter.Null;
 
         public Player(string resourcesRoot, string prefsFile, bool android)
@@ -171,6 +193,9 @@ namespace EldetoPlayer
                 if (Prefabs.TryGetValue(path, out scripts))
                     foreach (Type c in scripts)
                         prefab.AddComponent(c.Name);
+                Action<GameObject> content;
+                if (PrefabContent.TryGetValue(path, out content))
+                    content(prefab);
             };
         }
 
@@ -365,6 +390,12 @@ namespace EldetoPlayer
             cam.AddComponent<UICamera>();
             Obj("Camera/Anchor");
             return cam;
+        }
+
+        static void Widgets<T>(GameObject prefab, params string[] paths) where T : Component
+        {
+            foreach (string p in paths)
+                prefab.transform.Find(p).gameObject.AddComponent<T>();
         }
 
         static GameObject Obj(string path)

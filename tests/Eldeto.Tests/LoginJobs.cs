@@ -18,7 +18,7 @@ namespace Eldeto.Tests
         {
             StartWith("ClickStartGame");
             Expect("hall");
-            Expect("UserName label=\"游客");
+            Expect("UserName label=\"GOLD");
             Assert.NotNull(server.Hall.Find(10001u));
         }
 

@@ -1,5 +1,6 @@
 // Stand-in for Unity's AndroidJavaClass/AndroidJavaObject: answers the Java calls the game makes, as this machine's
-// "Java side": same version codes (no forced update), no channel info, statistics ignored, pay always unpaid.
+// "Java side": version code 1 and no update service (the newest version is not known, -1), no channel info,
+// statistics ignored, pay always unpaid.
 using System;
 
 namespace UnityEngine
@@ -32,8 +33,10 @@ namespace UnityEngine
         public ReturnType Call<ReturnType>(string methodName, params object[] args)
         {
             object r = null;
-            if (methodName == "getCurrentVersionCode" || methodName == "getNewVersionCode")
+            if (methodName == "getCurrentVersionCode")
                 r = 1;
+            else if (methodName == "getNewVersionCode")
+                r = -1;
             else if (typeof(ReturnType) == typeof(string))
                 r = "";
             return r == null ? default(ReturnType) : (ReturnType)r;

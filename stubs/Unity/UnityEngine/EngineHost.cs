@@ -293,7 +293,14 @@ namespace UnityEngine
                 {
                     try
                     {
-                        arg = Convert.ChangeType(arg, pt);
+                        if (pt == typeof(Vector2))
+                        {
+                            // a drag's delta, given as "x,y"
+                            string[] xy = ((string)arg).Split(',');
+                            arg = new Vector2(float.Parse(xy[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(xy[1], System.Globalization.CultureInfo.InvariantCulture));
+                        }
+                        else
+                            arg = Convert.ChangeType(arg, pt);
                     }
                     catch (Exception)
                     {
