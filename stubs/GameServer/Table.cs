@@ -813,7 +813,9 @@ namespace EldetoServer
             }
             if (flag.Flag == MjBaseDef.MJ_GRABTYPE_NULL)
                 return 0;
-            Send(flag);
+            // on trust the server answers for him and offers nothing
+            if (!trust)
+                Send(flag);
             MsgBase m = Ask(x => x is MsgMjUserCancelGrab
                 || x is MsgMjUserHu && (flag.Flag & MjBaseDef.MJ_GRABTYPE_HU) != 0
                 || x is MsgMjUserPeng && (flag.Flag & MjBaseDef.MJ_GRABTYPE_PENG) != 0

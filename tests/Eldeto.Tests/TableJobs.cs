@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Eldeto.Tests
 {
-    /// <summary>J7, J8, J10-J12, J16, J18: a room entered from the lobby and a hand at the table, against the servers' stand-in.</summary>
+    /// <summary>The table's steps a user takes, shared by the table's job tests (it holds no tests, so that a class deriving from it runs only its own).</summary>
     public class TableJobs : Jobs
     {
         protected const string Root = "Camera/Anchor/PanelRoot", Hand = Root + "/Self_Paiqiang";
@@ -16,17 +16,23 @@ namespace Eldeto.Tests
             server.SwapDelay = 0; // the client's swap animation is cut short unless a test looks at it
         }
 
-        /// <summary>A guest from the first screen into the lobby and a room of the level.</summary>
-        protected void EnterRoom(int level = 1)
+        /// <summary>A guest from the first screen into the lobby.</summary>
+        protected void EnterLobby()
         {
             Run("wait 1");
             Run("send Camera/Anchor/Logo ClickStartGame");
-            Expect("hall");
-            Run("send Camera/Anchor/RootPanel RoomClick" + level);
+            Expect("RootPanel/g1/label sprite="); // the rooms are known
+        }
+
+        /// <summary>From the first screen to the table of a level-1 room.</summary>
+        protected void EnterRoom()
+        {
+            EnterLobby();
+            Run("send Camera/Anchor/RootPanel RoomClick1");
             Expect("game");
         }
 
-        /// <summary>Takes the base score the dialog offers first, gets ready and waits for the 13 tiles of the deal.</summary>
+        /// <summary>Takes the base score the dialog offers first, gets ready and waits for the deal and the prompt to swap three.</summary>
         protected void GetDealt()
         {
             Expect(Price + "/Score/score1/Label");
@@ -80,11 +86,16 @@ namespace Eldeto.Tests
                 Run("wait 0.2");
             Assert.Matches(pattern, Screen());
         }
+    }
 
+    /// <summary>J7, J8, J10-J12, J16, J18: a room entered from the lobby and a hand at the table, against the servers' stand-in.</summary>
+    public class HandJobs : TableJobs
+    {
         [Fact]
         public void RoomLevelNeedsCoinsThenOpensTheTableOfFour()
         {
-            EnterRoom(2); // a guest's 20000 coins are below level 2's 100000
+            EnterLobby();
+            Run("send Camera/Anchor/RootPanel RoomClick2"); // a guest's 20000 coins are below level 2's 100000
             Assert.Equal("hall", Scene);
             Assert.Contains("您的金币不足，无法进入该房间", Screen("Camera/Dialog_OK(Clone)"));
             Run("send \"Camera/Dialog_OK(Clone)\" DoSure");
@@ -93,7 +104,7 @@ namespace Eldeto.Tests
             Expect("game");
             Expect("pre_right/name label=\"北风\"");
             string seats = Screen(Root + "/UserHeader");
-            Assert.Contains("pre_self/name label=\"游客", seats);
+            Assert.Contains("pre_self/name label=\"" + server.Hall.Find(10001u).Nick + "\"", seats);
             Assert.Contains("pre_left/name label=\"南风\"", seats);
             Assert.Contains("pre_against/name label=\"东风\"", seats);
             Assert.Equal(4, server.Tables.Players(1));
@@ -123,10 +134,11 @@ namespace Eldeto.Tests
             Run("wait 0.3");
             Assert.Equal("", Screen(Accept));
             Assert.Contains("base_score label=\"100枚/番\"", Screen("Camera/Anchor/TopBar"));
+            Run("wait 2"); // a desk change at most every 2 s
             Run("send Camera/Anchor/ChangeDesk OnClick");
             Expect(Accept + "/Number/Score");
             Run("send " + Accept + " UnAccept");
-            Expect("hall");
+            Expect("RootPanel/g1/label sprite=");
 
             Run("send Camera/Anchor/RootPanel RoomClick1");
             Expect("game");
@@ -206,7 +218,7 @@ namespace Eldeto.Tests
             Expect(Sheet + "/Text(Clone)[3]/Label_6");
             string sheet = Screen(Sheet);
             Assert.Contains("Label_1 label=\"[ffffff]东风\"", sheet);
-            Assert.Contains("Text(Clone)[2]/Label_1 label=\"[ff4800]游客", sheet);
+            Assert.Contains("Text(Clone)[2]/Label_1 label=\"[ff4800]" + server.Hall.Find(10001u).Nick + "\"", sheet);
             Assert.Matches("Label_5 label=\"\\[ff4800\\](赢|输) -?\\d+ 番\"", sheet);
 
             Run("send \"" + Sheet + "\" ClickContinue");
