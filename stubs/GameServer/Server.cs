@@ -183,32 +183,23 @@ namespace EldetoServer
 
         internal void Run()
         {
-            byte[] head = new byte[8];
+            Pub.CMsgIds cids;
+            byte[] packet;
             try
             {
-                while (Read(head) && BitConverter.ToUInt16(head, 0) >= 8)
+                while (SyComPacker.ReadPacket(stream, out cids, out packet))
                 {
-                    byte[] body = new byte[BitConverter.ToUInt16(head, 0) - 8];
-                    if (!Read(body))
-                        break;
-                    ackSeed = BitConverter.ToUInt16(head, 4);
-                    try { server.Dispatch(this, head[2], head[3], body); }
+                    ackSeed = cids.seed;
+                    try { server.Dispatch(this, cids.ids.idMain, cids.ids.idSub, SyComPacker.Body(packet)); }
                     catch (Exception e) { Log("error: " + e); }
                     ackSeed = 0;
                 }
             }
             catch (IOException) { }
+            catch (InvalidDataException) { }
             catch (ObjectDisposedException) { }
             Close();
             server.Closed(this);
-        }
-
-        bool Read(byte[] buf)
-        {
-            for (int n = 0, r; n < buf.Length; n += r)
-                if ((r = stream.Read(buf, n, buf.Length - n)) <= 0)
-                    return false;
-            return true;
         }
 
         public void Close()
@@ -238,12 +229,7 @@ namespace EldetoServer
 
         public void SendRaw(byte idMain, byte idSub, byte[] body)
         {
-            byte[] p = new byte[8 + body.Length];
-            BitConverter.GetBytes((ushort)p.Length).CopyTo(p, 0);
-            p[2] = idMain;
-            p[3] = idSub;
-            BitConverter.GetBytes(ackSeed).CopyTo(p, 6);
-            body.CopyTo(p, 8);
+            byte[] p = SyComPacker.Pack(idMain, idSub, body, 0, ackSeed);
             lock (sendLock)
             {
                 try { stream.Write(p, 0, p.Length); }
