@@ -309,7 +309,8 @@ namespace Eldeto.Common
                     obj = Body(packet);
                 }
                 // After the handlers, so that a task ending on this reply sees what they stored.
-                if (MsgCmdManager.Singleton.isRunning) MsgAckQueue.Singleton.Add(new MsgAck(cids.ids, obj));
+                // IsDoingTask, not isRunning: a stopped worker clears m_thread after the next task may have set it.
+                if (MsgCmdManager.Singleton.IsDoingTask) MsgAckQueue.Singleton.Add(new MsgAck(cids.ids, obj));
             }
         }
 
