@@ -224,7 +224,7 @@ namespace Eldeto.Tests
             Run("send \"" + Sheet + "\" ClickContinue");
             Run("wait 0.3");
             Assert.Equal("", Screen(Sheet));
-            Assert.Equal(0, Tiles().Count);
+            Assert.Empty(Tiles());
             Assert.Contains("Camera/Anchor/PrepareButton", Screen());
             Run("send " + Root + " Prepare");
             Expect("Camera/Change3Label(Clone)");
