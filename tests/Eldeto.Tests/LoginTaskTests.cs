@@ -22,6 +22,7 @@ namespace Eldeto.Tests
     {
         private readonly Peer m_peer = new Peer();
         private readonly BlockingCollection<SCMLoginResult> m_results = new BlockingCollection<SCMLoginResult>();
+        private readonly BlockingCollection<SCMDisconnectOrHeartMissed> m_missed = new BlockingCollection<SCMDisconnectOrHeartMissed>();
 
         public LoginTaskTests()
         {
@@ -31,6 +32,7 @@ namespace Eldeto.Tests
             HallModule.Singleton.RegisterMsgHandler((main, sub, obj) =>
             {
                 if (main == 1 && sub == 2) m_results.Add((SCMLoginResult)obj);
+                if (main == 1 && sub == 255) m_missed.Add((SCMDisconnectOrHeartMissed)obj);
                 return true;
             });
         }
@@ -146,6 +148,32 @@ namespace Eldeto.Tests
 
             // the client goes on to the proxy port carried in the split reply
             Assert.IsType<WPServer_CONNECT_MS>(Peer.Read(m_peer.Accept()));
+        }
+
+        [Fact]
+        public void EchoedHeartbeatsKeepTheLinkAndMissedOnesAreCountedUntilItDrops()
+        {
+            Assert.True(SyComPacker.Singleton.Connect("127.0.0.1", m_peer.Port));
+            NetworkStream server = m_peer.Accept();
+            SyComPacker.Singleton.StartHeartBeat(300);
+            for (int i = 0; i < 3; i++)
+            {
+                Pub.CMsgIds cids;
+                byte[] beat;
+                Assert.True(SyComPacker.ReadPacket(server, out cids, out beat));
+                server.Write(beat, 0, beat.Length);
+            }
+            Assert.Empty(m_missed);
+
+            SCMDisconnectOrHeartMissed e;
+
+            for (int n = 1; n <= SyComPacker.MAX_HEART_BEAT_MISSED; n++)
+            {
+                Assert.True(m_missed.TryTake(out e, 2000), "no (1,255) for miss " + n);
+                Assert.Equal(n, e.CountOfHeartBeatMissed);
+                Assert.Equal(n == SyComPacker.MAX_HEART_BEAT_MISSED, e.IsError);
+            }
+            Assert.False(SyComPacker.Singleton.Connected);
         }
 
         /// <summary>
