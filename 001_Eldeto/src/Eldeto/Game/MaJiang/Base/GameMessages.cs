@@ -84,9 +84,12 @@ namespace Eldeto.Game.MaJiang.Base
         }
     }
 
-    public class MsgBanker : MsgBase
+    /// <summary>
+    /// The banker's seat, sent as GAME_PLAY_BANKER_INFO and as GAME_BEGIN.
+    /// </summary>
+    public abstract class MsgBankerSeat : MsgBase
     {
-        public MsgBanker() : base((uint)MessageCommand.GAME_PLAY_BANKER_INFO)
+        protected MsgBankerSeat(uint msgId) : base(msgId)
         {
         }
 
@@ -105,24 +108,17 @@ namespace Eldeto.Game.MaJiang.Base
         }
     }
 
-    public class MsgGameBegin2 : MsgBase
+    public class MsgBanker : MsgBankerSeat
+    {
+        public MsgBanker() : base((uint)MessageCommand.GAME_PLAY_BANKER_INFO)
+        {
+        }
+    }
+
+    public class MsgGameBegin2 : MsgBankerSeat
     {
         public MsgGameBegin2() : base((uint)MessageCommand.GAME_BEGIN)
         {
-        }
-
-        public SitDirection Banker { get; set; }
-
-        public override bool Pack(byte[] buff, ref int offset)
-        {
-            PackUtility.PackInto<byte>('B', (byte)Banker, buff, ref offset);
-            return true;
-        }
-
-        public override bool UnPack(byte[] buff, int offset)
-        {
-            Banker = (SitDirection)PackUtility.UnPackFrom<byte>('B', buff, ref offset);
-            return true;
         }
     }
 
@@ -304,11 +300,11 @@ namespace Eldeto.Game.MaJiang.Base
     }
 
     /// <summary>
-    /// A seat draws Card (a real tile only for the player's own seat).
+    /// A seat and a tile: a draw (GET_CARD) or a discard (PLAY_CARD).
     /// </summary>
-    public class MsgMjNewCard : MsgBase
+    public abstract class MsgSeatCard : MsgBase
     {
-        public MsgMjNewCard() : base((uint)MessageCommand.MAJIANGGAME_GET_CARD)
+        protected MsgSeatCard(uint msgId) : base(msgId)
         {
         }
 
@@ -331,29 +327,22 @@ namespace Eldeto.Game.MaJiang.Base
     }
 
     /// <summary>
+    /// A seat draws Card (a real tile only for the player's own seat).
+    /// </summary>
+    public class MsgMjNewCard : MsgSeatCard
+    {
+        public MsgMjNewCard() : base((uint)MessageCommand.MAJIANGGAME_GET_CARD)
+        {
+        }
+    }
+
+    /// <summary>
     /// A discard: the client's request, and the server's broadcast (to the discarder too).
     /// </summary>
-    public class MsgMjPlayCard : MsgBase
+    public class MsgMjPlayCard : MsgSeatCard
     {
         public MsgMjPlayCard() : base((uint)MessageCommand.MAJIANGGAME_PLAY_CARD)
         {
-        }
-
-        public SitDirection Turn { get; set; }
-        public MjUICardType Card { get; set; }
-
-        public override bool Pack(byte[] buff, ref int offset)
-        {
-            PackUtility.PackInto<byte>('B', (byte)Turn, buff, ref offset);
-            PackUtility.PackInto<byte>('B', (byte)Card, buff, ref offset);
-            return true;
-        }
-
-        public override bool UnPack(byte[] buff, int offset)
-        {
-            Turn = (SitDirection)PackUtility.UnPackFrom<byte>('B', buff, ref offset);
-            Card = (MjUICardType)PackUtility.UnPackFrom<byte>('B', buff, ref offset);
-            return true;
         }
 
         public override string ToString()
@@ -425,9 +414,12 @@ namespace Eldeto.Game.MaJiang.Base
         }
     }
 
-    public class MsgMjUserPeng : MsgBase
+    /// <summary>
+    /// A claim of the tile OperCard: peng or hu.
+    /// </summary>
+    public abstract class MsgOperCard : MsgBase
     {
-        public MsgMjUserPeng() : base((uint)MessageCommand.MAJIANGGAME_USER_PENG)
+        protected MsgOperCard(uint msgId) : base(msgId)
         {
         }
 
@@ -443,6 +435,13 @@ namespace Eldeto.Game.MaJiang.Base
         {
             OperCard = (MjUICardType)PackUtility.UnPackFrom<byte>('B', buff, ref offset);
             return true;
+        }
+    }
+
+    public class MsgMjUserPeng : MsgOperCard
+    {
+        public MsgMjUserPeng() : base((uint)MessageCommand.MAJIANGGAME_USER_PENG)
+        {
         }
     }
 
@@ -473,24 +472,10 @@ namespace Eldeto.Game.MaJiang.Base
         }
     }
 
-    public class MsgMjUserHu : MsgBase
+    public class MsgMjUserHu : MsgOperCard
     {
         public MsgMjUserHu() : base((uint)MessageCommand.MAJIANGGAME_USER_HU)
         {
-        }
-
-        public MjUICardType OperCard { get; set; }
-
-        public override bool Pack(byte[] buff, ref int offset)
-        {
-            PackUtility.PackInto<byte>('B', (byte)OperCard, buff, ref offset);
-            return true;
-        }
-
-        public override bool UnPack(byte[] buff, int offset)
-        {
-            OperCard = (MjUICardType)PackUtility.UnPackFrom<byte>('B', buff, ref offset);
-            return true;
         }
     }
 
