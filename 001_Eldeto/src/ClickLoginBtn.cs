@@ -165,30 +165,37 @@ public class ClickLoginBtn : MonoBehaviour {
                 else if (wpServerLoginRet.iRes == 1)
 				{
                     Dialog.Show(GameMain.Get("verify_msg10"), ClickBtn);
+                    return false;
                 }
 				else if (wpServerLoginRet.iRes == 2)
 				{
                     Dialog.Show(GameMain.Get("verify_msg10"), ClickBtn);
+                    return false;
                 }
 				else if (wpServerLoginRet.iRes == 3)
 				{
                     Dialog.Show(GameMain.Get("verify_msg11"), ClickBtn);
+                    return false;
                 }
 				else if (wpServerLoginRet.iRes == 4)
 				{
                     Dialog.Show(GameMain.Get("verify_msg11"), ClickBtn);
+                    return false;
                 }
 				else if (wpServerLoginRet.iRes == 5)
 				{
                     Dialog.Show(GameMain.Get("verify_msg13"), ClickBtn);
+                    return false;
                 }
 				else if (wpServerLoginRet.iRes == 6)
 				{
                     Dialog.Show(GameMain.Get("verify_msg12"), ClickBtn);
+                    return false;
                 }
 				else if ((wpServerLoginRet.dwRetVal & 2u) == 2u)
 				{
                     Dialog.Show(GameMain.Get("verify_msg10"), ClickBtn);
+                    return false;
                 }
                 if ((wpServerLoginRet.dwRetVal & 4u) == 4u)
 				{

@@ -67,7 +67,7 @@ public class DialogCanMulti : MonoBehaviour
     /// <param name="deltaZ">z轴偏移量</param>
     public void Show(string msg, ClickDelegate target, float deltaZ)
     {
-        if (isShow)
+        if (isShow && Obj != null)
         {
             return;
         }

@@ -367,7 +367,7 @@ public class DialogFenrorex : MonoBehaviour
                 {
                     //正好满行时会换行 所以增加一个字的宽度
                     bigBgSprite.transform.localScale = new Vector3(
-                        bigBgLocalScale.x + scale + uiLabel_prompt.font.horizontalSpacing,
+                        bigBgSprite.transform.localScale.x + scale + uiLabel_prompt.font.horizontalSpacing,
                        bigBgLocalScale.y,
                         bigBgLocalScale.z);
                     uiLabel_prompt.lineWidth = uiLabel_prompt.lineWidth + scale + uiLabel_prompt.font.horizontalSpacing;
@@ -390,7 +390,7 @@ public class DialogFenrorex : MonoBehaviour
                         bigBgLocalScale.y + (scale + uiLabel_prompt.font.verticalSpacing) * add_linesCount,
                         bigBgLocalScale.z);
                 }
-                if (uiLabel_prompt.text.Length % strLengthPerLine == 1)
+                if (uiLabel_prompt.text.Length % strLengthPerLine == 1 && uiLabel_prompt.lineWidth == scale * strLengthPerLine)
                 {
                     //正好满行时会换行 所以增加一个字的宽度
                     bigBgLocalScale = bigBgSprite.transform.localScale;

@@ -17,6 +17,7 @@ public class HttpManager
 		request.ContentLength = postData.Length;
 		Stream stream = request.GetRequestStream ();
 		stream.Write (postData, 0, postData.Length);
+		stream.Close ();
 		HttpWebResponse response = (HttpWebResponse)request.GetResponse ();
 		return GetStr (response);
 	}

@@ -10,7 +10,7 @@ public class MallAndroidHelper
 
 
 
-	public static string PAY_BASE_URL ="http://mpay.example/pay/";
+	public static string PAY_BASE_URL ="https://mpay.example/pay/";
 	public static string PostUrl = PAY_BASE_URL + "trade_alipay.aspx";
 
 	public static string CallBackUrl = PAY_BASE_URL + "callback_alipay.aspx";
@@ -142,7 +142,7 @@ public class MallAndroidHelper
 			string result = reg3.Matches(str)[0].Groups[1].Value;
 			string returnsign = reg4.Matches(str)[0].Groups[1].Value;
 
-			string Url = "systype=android&paytype=alipay&content=" + HttpManager.UrlEncode(result) + "&sign=" + returnsign;
+			string Url = "systype=android&paytype=alipay&content=" + HttpManager.UrlEncode(result) + "&sign=" + HttpManager.UrlEncode(returnsign);
 
 			Debug.Log(Url);
 

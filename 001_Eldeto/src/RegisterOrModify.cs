@@ -247,9 +247,8 @@ public class RegisterOrModify : MonoBehaviour
                 errMsgStr = result.ErrorInfo;
                 DebugManager.Log("register login failed", errMsgStr);
 
-                // iRes codes 1 to 6 and the dwRetVal bits each map to a prompt. The two chains are
-                // independent, so both may show a dialog; e.g. iRes 1 with bit 4 set shows
-                // verify_msg10 and then verify_msg14.
+                // iRes codes 1 to 6 and the dwRetVal bits each map to a prompt. A prompt from the
+                // first chain ends the handling, so one failure shows one dialog.
                 Eldeto.Common.WPServer_Login_Ret loginRet = result.LoginRet;
                 if (loginRet.iRes == -1 && loginRet.FailInfo.Length > 0)
                 {
@@ -258,30 +257,37 @@ public class RegisterOrModify : MonoBehaviour
                 else if (loginRet.iRes == 1)
                 {
                     Dialog.showResult(GameMain.Get("verify_msg10"), goToLoginScenes, false);
+                    return false;
                 }
                 else if (loginRet.iRes == 2)
                 {
                     Dialog.showResult(GameMain.Get("verify_msg10"), goToLoginScenes, false);
+                    return false;
                 }
                 else if (loginRet.iRes == 3)
                 {
                     Dialog.showResult(GameMain.Get("verify_msg11"), goToLoginScenes, false);
+                    return false;
                 }
                 else if (loginRet.iRes == 4)
                 {
                     Dialog.showResult(GameMain.Get("verify_msg11"), goToLoginScenes, false);
+                    return false;
                 }
                 else if (loginRet.iRes == 5)
                 {
                     Dialog.showResult(GameMain.Get("verify_msg13"), goToLoginScenes, false);
+                    return false;
                 }
                 else if (loginRet.iRes == 6)
                 {
                     Dialog.showResult(GameMain.Get("verify_msg12"), goToLoginScenes, false);
+                    return false;
                 }
                 else if ((loginRet.dwRetVal & 2u) == 2u)
                 {
                     Dialog.showResult(GameMain.Get("verify_msg10"), goToLoginScenes, false);
+                    return false;
                 }
 
                 // Only the first matching bit of 4, 8, 16, 32 and 1024 is used, checked in that
@@ -308,8 +314,6 @@ public class RegisterOrModify : MonoBehaviour
                 }
                 else
                 {
-                    // Reached also after a dialog from the first chain when none of these bits is
-                    // set, so two dialogs can appear.
                     ShowErrorDialog(errMsgStr, GameMain.Get("dialog_prompt3"));
                 }
 

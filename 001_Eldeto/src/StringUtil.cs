@@ -28,9 +28,9 @@ public class StringUtil
 			int next = nextSecureInt(int.MaxValue);
 			char nextChar;
 			if (next % 2 == 0) {
-				nextChar = (char)('0' + next % 10);
+				nextChar = (char)('0' + nextSecureInt(10));
 			} else {
-				nextChar = (char)('a' + next % 26);
+				nextChar = (char)('a' + nextSecureInt(26));
 			}
 			
 			str.Append(nextChar.ToString());
@@ -84,6 +84,7 @@ public class StringUtil
 
 	public static string getFixLengthString(int length , string input)
 	{
+		input = getFixTrimString(length , input) ;
 		int realLength = getRealLength(input) ;
 		int strLength = input.Length ;
 
