@@ -211,6 +211,7 @@ public class ActionUtil
 			 //将摸来的牌添加到手牌中
 			if (GamingData.CardPlayers[(byte) OprTurn].pai.mopai != null) {
 				shouZhongList.Add(GamingData.CardPlayers[(byte) OprTurn].pai.mopai);
+				GamingData.CardPlayers[(byte) OprTurn].pai.mopai = null;
 				shouZhongList.Sort(MaJiangPaiDefaultComparer.Instance);
 			}
 			int num = 1;

@@ -270,14 +270,17 @@ public class ButtonPanelUtil
     }
 
     /// <summary>
-    /// Output order is concealed candidates, then added-kong candidates, then the extra concealed
-    /// entries from index 1 on.
+    /// Output order is the first concealed candidate, then added-kong candidates, then the other
+    /// concealed candidates from index 1 on, each once.
     /// </summary>
     public static MaJiangPai[] merge(MjUICardList list_an, MjUICardList list_bu)
     {
         System.Collections.ArrayList paiList = new System.Collections.ArrayList();
 
-        addToList(paiList, list_an);
+        if (!isEmpty(list_an))
+        {
+            paiList.Add(MaJiangPai.Convert(list_an[0]));
+        }
         addToList(paiList, list_bu);
         if (list_an != null)
         {

@@ -249,11 +249,12 @@ public class ChaTingUtil
     {
         MaJiangPai moPai = GamingData.CardPlayers[(int)GamingData.CurrentIdx].pai.mopai;
         DebugManager.Log("ChaTing  inStatus "+ inStatus+ " TingList "+ TingList+ " allTingMjPai "+ allTingMjPai+" moPai "+ moPai);
-        // Second press closes; the server is told to end only when the hand has not already won.
+        // Second press closes; the check is ended only where the first press started it (own turn,
+        // no win yet).
         if (inStatus)
         {
             inStatus = false;
-            if (!HuUtil.hasHu)
+            if (!isOtherTurn && !HuUtil.hasHu)
             {
                 PaiOperation.EndChaTing();
             }

@@ -157,6 +157,7 @@ public class ChangeDesk : MonoBehaviour
         if (IsLookOthers()) //成功了竟还有观察者；此时游戏已不可继续 退出
         {
             Debug.Log("----IsLookOthers=true------Change desk failed");
+            m_IsDoing = false;
             Dialog.Show(GameMain.Get("change_desk_failed"), ChangeFailed);
             return;
         }
@@ -225,15 +226,17 @@ public class ChangeDesk : MonoBehaviour
                 return true; 
             }
         }
-        // No return here, so this message is also reported as unhandled.
         if (msg is WPServer_ComeInRoomFail)     //无法进入
         {
             DebugManager.Log("ChangeDesk----WPServer_ComeInRoomFail");
+            m_IsDoing = false;
             Dialog.Show(GameMain.Get("change_desk_failed"), ChangeFailed);
+            return true;
         }
         if (msg is WP_WPServe_User_CutGameServer_Ret)    //进行其它操作被强制离开游戏则提示
         {
             DebugManager.Log("ChangeDesk----WP_WPServe_User_CutGameServer_Ret");
+            m_IsDoing = false;
             Dialog.Show(GameMain.Get("change_desk_failed"), ChangeFailed);
             return true;
         }

@@ -115,6 +115,7 @@ public class Clock : MonoBehaviour
         // Setting the time resets the countdown; durationTime keeps any partial second from
         // before.
         Clock_Obj.GetComponent<Clock>().currentTime = time;
+        Clock_Obj.GetComponent<Clock>().isShowClockMaxTime = false;
         //显示方向箭头 		
         GameObject arrow = Clock_Obj.transform.Find("arrow").gameObject;
         UISprite arrow_sprite = arrow.GetComponent<UISprite>();

@@ -42,6 +42,7 @@ public class MaJiangJumper : MonoBehaviour
 		if (m_SpriteList == null || m_SpriteList.Length == 0)
 		{
 			Debug.Log("not get majiang sprite");
+			m_HasSpriteFinish = true;
 			return;
 		}
 

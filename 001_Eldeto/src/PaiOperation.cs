@@ -41,13 +41,15 @@ public class PaiOperation : MonoBehaviour {
     }
 
     /// <summary>
-    /// Reset on both press and release, so each gesture starts with zero accumulated drag and no
-    /// drag flag.
+    /// Reset on both press and release, so each gesture starts with zero accumulated drag; the drag
+    /// flag is cleared on press only, so the click that follows a release still sees it.
     /// </summary>
     void OnPress(bool state)
     {
         this.DragHeight = 0;
-        IsDrag = false;
+        if (state) {
+            IsDrag = false;
+        }
     }
 
     void OnDrag(Vector2 delta)

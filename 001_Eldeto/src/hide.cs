@@ -20,8 +20,8 @@ public class hide : MonoBehaviour {
 
         if (durationTime < allTime && peng != null)
         {
-            // The fade is per frame, not per second, so its speed depends on the frame rate.
-            peng.alpha -= 0.01f;
+            // The fade is per second, so the sprite is gone after allTime at any frame rate.
+            peng.alpha -= Time.deltaTime / allTime;
         }
     }
 }

@@ -120,6 +120,54 @@ namespace Eldeto.Tests
             ExpectMatch("score\\(Clone\\)(\\[\\d\\])?/New Game Object sprite=\"add\"\n.*sprite=\"4\"\n.*sprite=\"0\"\n.*sprite=\"0\"");
         }
 
+        /// <summary>Runs one frame at a time until the hand shows the text; the tiles in hand on that frame.</summary>
+        private List<KeyValuePair<string, string>> FrameShowing(string text)
+        {
+            for (int i = 0; i < 90 && !Screen(Hand).Contains(text); i++)
+                Run("wait 0.034");
+            Assert.Contains(text, Screen(Hand));
+            return Tiles();
+        }
+
+        [Fact]
+        public void KongTakesTheDrawnTileIntoTheHandOnceAndTheScoresGo()
+        {
+            Deal(504); // the hand of PengGangHuAndPassFromTheButtonPanel
+            Assert.Equal("Peng Gang Pass", Offer());
+            Choose("Peng");
+            Assert.Equal("Gang Pass", Offer());
+            Choose("Pass");
+            Assert.Equal("Gang Pass", Offer()); // the drawn tile is the fourth tong-2
+            Choose("Gang");
+            Tap(Tiles().First(t => t.Value == "tiao-3").Key); // added kong: the drawn tong-2 joins the hand
+            // on the kong's frame, before the replacement draw, no drawn tile is left beside the hand
+            List<KeyValuePair<string, string>> tiles = FrameShowing("gangPai[3]/Sprite sprite=\"tiao-3\"");
+            Assert.DoesNotContain(tiles, t => t.Key == Hand + "/moPai");
+            Assert.Equal(4, tiles.Count(t => t.Value == "tong-2"));
+            for (int i = 0; i < 2; i++)
+            {
+                Assert.Equal("Gang Pass", Offer());
+                Choose("Pass");
+            }
+            Assert.Equal("Peng Pass", Offer());
+            Choose("Pass");
+            Assert.Equal("Gang Pass", Offer());
+            Tap(Panel + "/GangButton"); // concealed kong of the four tong-2 in hand
+            tiles = FrameShowing("gangPai[7]/Sprite sprite=\"gang_back\"");
+            Assert.DoesNotContain(tiles, t => t.Key == Hand + "/moPai");
+            Assert.Equal(7, tiles.Count); // 13 less two kongs' three
+
+            Assert.Equal("Peng Pass", Offer());
+            Choose("Peng");
+            Assert.Equal("Peng Pass", Offer());
+            Choose("Peng");
+            Assert.Equal("Hu Pass", Offer());
+            Choose("Hu");
+            Expect("score(Clone)");
+            Run("wait 2"); // the score popups rise, fade and go
+            Assert.DoesNotContain("score(Clone)", Screen());
+        }
+
         [Fact]
         public void TingHintsThenTheWonTilesList()
         {

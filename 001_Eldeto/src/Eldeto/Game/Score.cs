@@ -7,7 +7,7 @@ namespace Eldeto.Game
 {
     /// <summary>
     /// Floating score. It rises 30 units in 0.6 s, starts fading after 0.8 s, then rises 120 more
-    /// and removes itself via the hideScore callback.
+    /// in 0.8 s and removes itself (hideScore, called from myUpdate).
     /// </summary>
     public class Score
     {
@@ -76,8 +76,8 @@ namespace Eldeto.Game
                         break;
                 }
 
-                // The first rise has no callback. Only the second tween, started in myUpdate, ends
-                // in hideScore.
+                // Neither rise has a callback: myUpdate calls hideScore once the second rise, which
+                // it starts, is over.
                 transformPos(Obj, trans_dis1, 0.6f, 0, null);
 
                 start = true;
@@ -321,9 +321,8 @@ namespace Eldeto.Game
                     {
                         if (number != null)
                         {
-                            // Alpha falls by 0.02 each frame rather than per second, so the fade
-                            // speed depends on frame rate.
-                            number.alpha -= 0.02f;
+                            // Fades out over the 0.8 s of the second rise, whatever the frame rate.
+                            number.alpha -= Time.deltaTime / 0.8f;
                             number.MakePixelPerfect();
                         }
                     }
@@ -334,7 +333,11 @@ namespace Eldeto.Game
                 {
 
                     transSecBegin = false;
-                    transformPos(Obj, trans_dis2, 0.8f, 0, "hideScore");
+                    transformPos(Obj, trans_dis2, 0.8f, 0, null);
+                }
+                else if (!transSecBegin && durationTime > 0.8f + 0.8f)
+                {
+                    hideScore();
                 }
             }
         }

@@ -966,7 +966,7 @@ namespace Eldeto.Game.MaJiang.Base
 								x -= interval + pengHeight / 2;
 								
 								if (pengType == PengGangType.anGang) { //moving down
-									y -= 4;
+									y -= 3;
 								}
 								
 								break;
@@ -1917,7 +1917,7 @@ namespace Eldeto.Game.MaJiang.Base
 								y += radius + pengHeight / 2;
 								
 								if (pengType == PengGangType.anGang) { //moving down
-									x -= 5;
+									x -= 3;
 								}
 								
 								break;
