@@ -91,6 +91,37 @@ namespace Eldeto.Tests
         }
 
         [Fact]
+        public void PackedNamesAndCharsReadBackOrRefuseToPack()
+        {
+            MsgUserName names = new MsgUserName();
+            names[SitDirection.East] = new string('x', 255);
+            byte[] body = MsgBase.ToWireBody(names);
+            Assert.Equal(255, ((MsgUserName)MsgBase.FromWireBody(body, 0, body.Length))[SitDirection.East].Length);
+            names[SitDirection.East] = new string('x', 300);
+            Assert.Throws<ArgumentException>(() => MsgBase.ToWireBody(names)); // a one-byte prefix can't say 300
+
+            int offset = 0;
+            Assert.Equal('A', PackUtility.UnPackFrom<char>('s', new byte[] { 0x41, 0x07 }, ref offset));
+            Assert.Equal(1, offset);
+        }
+
+        [Fact]
+        public void PickledIntegersAndLongStringsKeepOneCharPerByte()
+        {
+            foreach (int v in new int[] { -1, -300, 0x12345 })
+            {
+                byte[] bytes = Array.ConvertAll(PickleUtility.PkInt(v).ToCharArray(), c => (byte)c);
+                int pos = 0;
+                Assert.Equal(v, PickleUtility.UnPkInt(bytes, ref pos));
+                Assert.Equal(bytes.Length, pos);
+            }
+            string text = new string('a', 200);
+            byte[] pickled = Array.ConvertAll(PickleUtility.PkString(text).ToCharArray(), c => (byte)c);
+            int at = 0;
+            Assert.Equal(text, PickleUtility.UnPkString(pickled, ref at));
+        }
+
+        [Fact]
         public void EveryCommandIdBuildsTheClassOfThatId()
         {
             foreach (MessageCommand id in Enum.GetValues(typeof(MessageCommand)))

@@ -145,9 +145,8 @@ namespace Eldeto.Game.Utility.Convert
         }
 
         /// <summary>
-        /// Writes a length prefix and then the encoded bytes. A one-byte prefix keeps only the low
-        /// 8 bits of the length, so a string over 255 encoded bytes gets a wrong prefix and the
-        /// reader loses sync.
+        /// Writes a length prefix and then the encoded bytes. A one-byte prefix holds at most 255,
+        /// so a longer encoding throws before anything is written.
         /// </summary>
         public static void PackString(char sizeFormat, string data,byte[] buff,ref int offset)
         {
@@ -157,6 +156,10 @@ namespace Eldeto.Game.Utility.Convert
             byte[] strBytes = GetBytes(data);
             if (PackFormatTypes.Len(sizeFormat) == 1)
             {
+                if (strBytes.Length > byte.MaxValue)
+                {
+                    throw new ArgumentException("string too long for a one-byte length prefix");
+                }
                 buff[offset] = ((byte)strBytes.Length);
                 offset++;
             }
@@ -271,13 +274,16 @@ namespace Eldeto.Game.Utility.Convert
     }
 
     /// <summary>
-    /// Builds and reads fragments of Python pickle protocol 2 data, mapping each byte to one char
-    /// through code page 936.
+    /// Builds and reads fragments of Python pickle protocol 2 data, one char per byte: text
+    /// through code page 936, and the binary bytes of lengths and integers as the char of that
+    /// value (LATIN1), so that bytes 0x80 and above are not merged or replaced.
     /// </summary>
     public class PickleUtility
     {
         /** protocol 2 */
         public const int PROTOCOL = 2;
+
+        private static readonly Encoding LATIN1 = Encoding.GetEncoding(28591);
 
         public static class HEX_STR
         {
@@ -342,7 +348,7 @@ namespace Eldeto.Game.Utility.Convert
                 byte[] valBytes = new byte[(int)PackFormatTypes.Len('i')];
                 int offset = 0;
                 PackUtility.PackInto<int>('i', val, valBytes, ref offset);
-                return Opcode.BinInt + PackUtility.STR_ENCODING.GetString(valBytes);
+                return Opcode.BinInt + LATIN1.GetString(valBytes);
             }
             throw new System.ArgumentException("unrecognized integer format");
         }
@@ -416,13 +422,13 @@ namespace Eldeto.Game.Utility.Convert
             int len = val.Length;
             if (len < 0x100)
             {
-                return Opcode.ShortBinstring + PackUtility.STR_ENCODING.GetString(new byte[]{((byte)len)}) + val;
+                return Opcode.ShortBinstring + ((char)len).ToString() + val;
             }else
             {
                 byte[] lenBytes = new byte[(int)PackFormatTypes.Len('i')];
                 int offset = 0;
                 PackUtility.PackInto<int>('i', len, lenBytes, ref offset);
-                return Opcode.BinString + PackUtility.STR_ENCODING.GetString(lenBytes) + val;
+                return Opcode.BinString + LATIN1.GetString(lenBytes) + val;
             }
         }
 
@@ -458,7 +464,7 @@ namespace Eldeto.Game.Utility.Convert
         /// </summary>
         public static int GetMemberPosIndex(string allStr, string memberName)
         {
-            string findKeyStr = Opcode.ShortBinstring + PackUtility.STR_ENCODING.GetString(new byte[] { (byte)memberName.Length })+ memberName + Opcode.BinPut;
+            string findKeyStr = Opcode.ShortBinstring + ((char)memberName.Length).ToString() + memberName + Opcode.BinPut;
             int pos = allStr.IndexOf(findKeyStr);
             // A match at index 0 is treated the same as no match.
             if (pos <= 0)
@@ -497,7 +503,7 @@ namespace Eldeto.Game.Utility.Convert
         }
         /// <summary>
         /// Returns the first index in [start, end) where find begins, or -1. For longer patterns,
-        /// bytes may be read past end up to find.Length - 1, so end must leave room in source.
+        /// bytes may be read past end up to find.Length - 1, but not past the end of source.
         /// </summary>
         public static int FindBytesIndex(byte[] source, int start, int end, byte[] find)
         {
@@ -505,9 +511,9 @@ namespace Eldeto.Game.Utility.Convert
             if (find.Length == 1)
             {
                 // The single-byte path searches from start to the array's end and only then checks
-                // end, so a match exactly at end is still accepted.
+                // end, so a match at or after end is dropped there.
                 findPos = System.Array.IndexOf<byte>(source, find[0], start);
-                return findPos > end ? -1 : findPos;
+                return findPos >= end ? -1 : findPos;
             }
             int i = 0;
             for (findPos = start; findPos < end; findPos++)
@@ -517,7 +523,7 @@ namespace Eldeto.Game.Utility.Convert
                     i = 1;
                     for (; i < find.Length; i++ )
                     {
-                        if (source[findPos + i] != find[i])
+                        if (findPos + i >= source.Length || source[findPos + i] != find[i])
                         {
                             break;
                         }

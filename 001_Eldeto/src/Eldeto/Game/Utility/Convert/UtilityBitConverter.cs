@@ -68,7 +68,7 @@ namespace Eldeto.Game.Utility.Convert
         public static char ToChar(byte[] buff, ref int offset)
         {
             byte[] target = CopyNeedBytes(buff, ref offset, PackFormatTypes.c);
-            return System.BitConverter.ToChar(target, 0);
+            return (char)target[0];
         }
 
         public static short ToShort(byte[] buff, ref int offset)
