@@ -41,8 +41,8 @@ public class Task : MonoBehaviour
         if (messageStartTimer)
         {
             messageTime += Time.deltaTime;
-            // The status message hides after 5 seconds and the prize message after 2; starting
-            // either again does not reset its elapsed time.
+            // The status message hides after 5 seconds and the prize message after 2; showing
+            // either again starts its time anew.
             if (messageTime >= 5f)
             {
                 messageObject.SetActive(false);
@@ -123,7 +123,7 @@ public class Task : MonoBehaviour
     void drawDayTask()
     {
         //这里获取的数据放在table中
-        GameObject parentObject = GameObject.Find("content_dayTask");
+        GameObject parentObject = transform.FindChild("main/content_dayTask").gameObject;
         GameObject prefab = (GameObject)Resources.Load("WelraTia/Modules/Tasks/Prefabs/DayTaskRow");
         int taskheight = 112;
 
@@ -220,8 +220,7 @@ public class Task : MonoBehaviour
         aniObject.transform.localScale = new Vector3(1, 1, 1);
         // A negative offset puts the new page on the side that the tween in startAnimation brings
         // into view.
-        offset = index * LifeWidth + offset;
-        aniObject.transform.localPosition = new Vector3(offset, 0, 0);
+        aniObject.transform.localPosition = new Vector3(index * LifeWidth + offset, 0, 0);
 
         GameObject prefab = (GameObject)Resources.Load("WelraTia/Modules/Tasks/Prefabs/LifeTaskData");
         int offsetX = 54;
@@ -237,14 +236,14 @@ public class Task : MonoBehaviour
 										{(offsetY + offsetDistanceY), -(offsetX + offsetDistanceX)}
 										};
 
-        // Rounds up: 7 tasks make 2 pages. With no tasks this is 0 and the modulo below throws.
+        // Rounds up: 7 tasks make 2 pages. With no tasks this is 0 and page 0 is drawn empty.
         int pages = (lifeList.Count + 5) / 6;
 
         DebugManager.Log(" daylifeTaskList " + TaskDataManager.getInstance().lifeTaskList.Count + "  pages " + pages);
         // Chooses the page next to the current one in the direction of the offset; a zero offset
         // always picks page 0.
         int stepOff = (0 < offset) ? index + 1 : ((offset < 0) ? (index - 1) : 0);
-        int numberIndex = stepOff % pages;
+        int numberIndex = pages == 0 ? 0 : stepOff % pages;
         // C# % keeps the sign of the dividend, so a negative result is wrapped: -1 with 3 pages
         // gives 2.
         if (numberIndex < 0) { numberIndex = numberIndex + pages; }
@@ -309,12 +308,12 @@ public class Task : MonoBehaviour
     {
         destoryDot();
         List<TaskData> list = TaskDataManager.getInstance().lifeTaskList;
-        GameObject parentObject = GameObject.Find("content_lifeTask");
+        GameObject parentObject = transform.FindChild("main/content_lifeTask").gameObject;
         GameObject prefab = (GameObject)Resources.Load("WelraTia/Modules/Tasks/Prefabs/dot");
 
         int pages = (list.Count + 5) / 6;
         // Same wrap as in drawLifeTask, so the highlighted dot matches the page shown.
-        int numberIndex = index % pages;
+        int numberIndex = pages == 0 ? 0 : index % pages;
         if (numberIndex < 0) { numberIndex = numberIndex + pages; }
         DebugManager.Log(" drawDot  pages " + pages + " numberIndex " + numberIndex + " index " + index);
 
@@ -404,6 +403,7 @@ public class Task : MonoBehaviour
         GameObject gameObject = obj.transform.parent.parent.gameObject;
         TaskData taskData = taskMap[gameObject];
         DebugManager.Log(" get " + taskData.TaskTitle);
+        messageTime = 0f;
 
         if (taskData.iTaskState == (int)TaskData.UserTaskStatus.COMPLETE)
         {
@@ -536,14 +536,18 @@ public class Task : MonoBehaviour
     #endregion
 
     #region animationMethod
+    // A press while a slide runs (its new page not yet current) is ignored, so each slide ends
+    // before the next begins.
     public void leftLifeTask()
     {
+        if (pageLifeTask != null) return;
         left = true;
         animationLifeTask();
     }
 
     public void rightLifeTask()
     {
+        if (pageLifeTask != null) return;
         left = false;
         animationLifeTask();
     }
@@ -559,10 +563,10 @@ public class Task : MonoBehaviour
 
     public void animationEnd()
     {
-        // Runs only when the tween ends; a second swipe during the tween makes another page, and
-        // the earlier one is not destroyed.
+        // Runs only when the tween ends; until then leftLifeTask and rightLifeTask ignore a press.
         Destroy(currentPageLifeTask);
         currentPageLifeTask = pageLifeTask;
+        pageLifeTask = null;
         // Left goes back one page and right goes forward one, matching the page that drawLifeTask
         // chose.
         index = left ? index - 1 : index + 1;
@@ -686,6 +690,7 @@ public class Task : MonoBehaviour
                 MoneyAni.showAni();
 
                 prizeMessageStartTimer = true;
+                prizeMessageTime = 0f;
             }
         }
 

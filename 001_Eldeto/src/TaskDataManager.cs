@@ -117,13 +117,14 @@ public class TaskDataManager
             
             foreach (TaskState stateInfo in statelist)
             {
-                
-                
+                // A state of a task that is not in the task list has nothing to update.
+                if (taskMap.ContainsKey(stateInfo.iTaskID))
+                {
                     TaskData taskData = taskMap[stateInfo.iTaskID];
                     taskData.iAchiefNum = stateInfo.iAchiefNum;
                     taskData.iTaskState = stateInfo.iTaskState;
                     DebugManager.Log(" taskMap_taskState " + taskData.iTaskID + " " + taskData.TaskTitle + " " + taskData.iAchiefNum + " " + taskData.iTaskState);
-                
+                }
             }
 
 
