@@ -85,12 +85,16 @@ public class GameTypeInfoUtil {
             gameTypeInfos[i].condition = int.Parse(node.Attributes["condition"].ToString()) / 10000;
             
             int index = i + 1;
-            // Game type i maps to level i+1; if that level is missing, serverIDs stays null and
-            // getStatus will throw.
-            if (levelserverlist.ContainsKey(index))
+            // Game type i maps to level i+1; a level without a room (missing, or kept as null) gets
+            // no server ids, so it shows as full and entering it finds no room.
+            if (levelserverlist[index] != null)
             {
                 ServerRoom room= (ServerRoom ) levelserverlist[index];
                 gameTypeInfos[i].serverIDs = new string[] { room.server_id.ToString() };
+            }
+            else
+            {
+                gameTypeInfos[i].serverIDs = new string[0];
             }
             gameTypeInfos[i].status = getStatus(gameTypeInfos[i]);
         }                

@@ -28,6 +28,7 @@ public class LoginOneDayItem : MonoBehaviour {
 	}
 
 	public UISprite[] NumSpriteList = new UISprite[4];
+	private GameObject m_Star;
 
 	// Use this for initialization
 	void Start () {
@@ -57,18 +58,25 @@ public class LoginOneDayItem : MonoBehaviour {
 			{
 				DaySprite.spriteName = "day_" + info.DayIndex + "_cur";
 				IconSprite.spriteName = "anim_icon_1";
-				 // Adds a new animation component on every call, so calling twice for the same
-				 // cell stacks them.
-				 UISpriteAnimation anim = IconSprite.gameObject.AddComponent<UISpriteAnimation>();
+				 // The animation component is added once; a later call for the same cell reuses it.
+				 UISpriteAnimation anim = IconSprite.gameObject.GetComponent<UISpriteAnimation>();
+				if(anim == null)
+				{
+					anim = IconSprite.gameObject.AddComponent<UISpriteAnimation>();
+				}
 				anim.framesPerSecond = 15;
 				anim.namePrefix = "anim_icon_";
 
 				//生成星星
-				GameObject prefabStar = Resources.Load("SydazoCommon/Modules/Rewards/Prefabs/StarAnim")as GameObject;
-				GameObject star = (GameObject)UnityEngine.Object.Instantiate(prefabStar);
-				star.transform.parent = this.transform;
-				star.transform.localScale = prefabStar.transform.localScale;
-				star.transform.localPosition = new Vector3(0,0,0);
+				if(m_Star == null)
+				{
+					GameObject prefabStar = Resources.Load("SydazoCommon/Modules/Rewards/Prefabs/StarAnim")as GameObject;
+					GameObject star = (GameObject)UnityEngine.Object.Instantiate(prefabStar);
+					star.transform.parent = this.transform;
+					star.transform.localScale = prefabStar.transform.localScale;
+					star.transform.localPosition = new Vector3(0,0,0);
+					m_Star = star;
+				}
 
 
 			}
@@ -96,10 +104,11 @@ public class LoginOneDayItem : MonoBehaviour {
 		{
 			for(int i = arrayNumber.Length ; i < numList.Length ; i++)
 			{
-				// Extra sprites are destroyed but stay in NumSpriteList, so a later call with more
-				// digits refers to destroyed objects.
+				// Extra sprites are destroyed and dropped from NumSpriteList.
 				Destroy(numList[i].gameObject);
 			}
+			System.Array.Resize(ref NumSpriteList, arrayNumber.Length);
+			numList = NumSpriteList;
 		}
 		else
 		{
@@ -116,8 +125,8 @@ public class LoginOneDayItem : MonoBehaviour {
 				go.transform.localScale = new Vector3(16,25,1);
 				newArraySprite[i] = go.GetComponent<UISprite>();
 			}
-			// The larger array is local only; NumSpriteList is not replaced.
-			numList = newArraySprite;
+			// The larger array replaces NumSpriteList, so the clones are kept for later calls.
+			NumSpriteList = numList = newArraySprite;
 		}
 
 		float offsetX = 0f;

@@ -94,8 +94,8 @@ class PropsTest:MonoBehaviour
 		List<ItemUpdateData>  items = new List<ItemUpdateData>();
 		ItemUpdateData data = new ItemUpdateData();
 		data.byOpt=1;
-		// The item id is used as a list index into MyProps, not looked up by id.
-		data.cItemData=Props.MyProps[id];
+		// The entry of the used item, looked up by its id.
+		data.cItemData=Props.MyProps.Find(item => item.iItemID==id);
 		items.Add(data);
 		rep.Items=items;
 		

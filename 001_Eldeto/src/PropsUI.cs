@@ -308,12 +308,12 @@ class PropsUI : MonoBehaviour
 	{
 		if(PropsObj == null)return;
 		PropsUI ui = PropsObj.GetComponent<PropsUI>();
-		// PackListMap is not cleared here, so InitPackList adds rebuilt rows on top of the old
-		// keys.
+		// The old rows are destroyed and dropped from PackListMap before InitPackList rebuilds it.
 		foreach(GameObject obj in ui.PackListMap.Keys)
 		{
 			Destroy(obj);
 		}
+		ui.PackListMap.Clear();
 
 		ui.InitPackList();
 

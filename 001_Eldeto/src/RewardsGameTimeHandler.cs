@@ -215,13 +215,12 @@ public class RewardsGameTimeHandler : MonoBehaviour
         {
             Module.Log("RewardsGameTimeHandler--GameBegin");
             m_IsGaming = true;
-            // m_IsFirstJu starts true and is never cleared on this path, so this branch never runs
-            // as written.
+            // The first game only clears m_IsFirstJu; each later game begin asks for the box time.
             if (!m_IsFirstJu)
             {
-                m_IsFirstJu = false;
                 RequestAdjustCountTime();
             }
+            m_IsFirstJu = false;
 
         }
         else if (item.idSub == 85)//main game end msg

@@ -24,6 +24,7 @@ public class RewardsLoginHandler : MonoBehaviour
     /// </summary>
     protected static DateTime LastHandleTime = new DateTime(2003, 3, 10);
     protected bool m_IsNeedHandle;
+    protected bool m_HasDrawn;
 
     private void Awake()
     {
@@ -54,6 +55,11 @@ public class RewardsLoginHandler : MonoBehaviour
     private void Update()
     {
 
+    }
+
+    private void OnDestroy()
+    {
+        Module.UnRegisterMsgHandler(HandleMsgs);
     }
 
     /// <summary>
@@ -186,11 +192,12 @@ public class RewardsLoginHandler : MonoBehaviour
     protected void DrawPrize()
     {
         Debug.Log("-----DrawPrize---SendMsg-----");
-        // The first claim is sent as a plain fetch. Later claims send an ack that also carries the
-        // previous pick's category, type and amount, so the previous pick must be recorded every
-        // time.
-        if (m_PriseIndex == 0)
+        // The first claim is sent as a plain fetch, even when earlier items were skipped. Later
+        // claims send an ack that also carries the previous pick's category, type and amount, so
+        // the previous pick must be recorded every time.
+        if (!m_HasDrawn)
         {
+            m_HasDrawn = true;
             var msg = new WPServer_FetchPrise();
             msg.dwUserID = WPServer_RespLoginPriseInfoAll.dwUserID;
             msg.lAskID = WPServer_RespLoginPriseInfoAll.lAskID;

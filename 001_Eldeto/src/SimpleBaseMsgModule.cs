@@ -51,12 +51,12 @@ public class SimpleBaseMsgModule
             return false;
         }
         // 在已注册的类别中，做入队处理
-        if (!this.m_HandleIdSubList.ContainsKey(idSub))
+        // After Stop nothing is queued any more.
+        if (!this.m_IsDoing || !this.m_HandleIdSubList.ContainsKey(idSub))
         {
             return false;
         }
-        // Enqueueing takes the lock, but the dequeue in DistributeMsgs does not, so both sides
-        // must run on the same thread.
+        // Messages come on the network thread; the dequeue in DistributeMsgs takes the same lock.
         lock (m_Queue)
         {
             // 入队
@@ -84,7 +84,12 @@ public class SimpleBaseMsgModule
             {
                 // Yielding the handler's result makes the coroutine wait on whatever it returns,
                 // so messages are handled strictly one after another.
-                yield return m_UiMsgHandler(m_Queue.Dequeue());
+                MsgItem item;
+                lock (m_Queue)
+                {
+                    item = m_Queue.Dequeue();
+                }
+                yield return m_UiMsgHandler(item);
             }
             // Waits a frame between checks, so at most one message is taken per frame.
             yield return null;

@@ -195,7 +195,7 @@ public class TopBar : MonoBehaviour {
 
     /// <summary>
     /// Both get and set look up the "base_score" label on first use; the getter parses the label
-    /// text back into a number.
+    /// text, without its "枚/番" suffix, back into a number.
     /// </summary>
     public static int Score
     {
@@ -205,7 +205,7 @@ public class TopBar : MonoBehaviour {
             {
                 _Score = GameObject.Find("base_score").GetComponent<UILabel>();
             }
-            return int.Parse(_Score.text);
+            return int.Parse(_Score.text.Replace("枚/番", ""));
         }
 
         set

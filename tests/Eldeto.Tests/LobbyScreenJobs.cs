@@ -226,6 +226,63 @@ namespace Eldeto.Tests
             Run("wait 2.5");
             Assert.DoesNotContain("RewardsLoginPanel", Screen());
         }
+
+        /// <summary>The stand-in's prize list (today's login prize), after the given units.</summary>
+        private static void SendPrizeList(Connection c, Account a, params object[] before)
+        {
+            a.PrizeAskId = 77;
+            var unit = new Eldeto.Common.LoginAwardRespUnit { category = 1, atype = 101, focusday = a.PrizeDay };
+            foreach (int v in Hall.LoginPrizes)
+                unit.Items.Add(new Eldeto.Common.PriseCfgVal { iValue = v });
+            var items = new System.Collections.ArrayList(before);
+            items.Add(unit);
+            var res = new Eldeto.Common.WPServer_RespLoginPriseInfo { lAskID = a.PrizeAskId, dwUserID = a.Uid };
+            res.Items = items;
+            c.Send(res);
+        }
+
+        [Fact]
+        public void J27_AListComingAfterTheHandlerGaveUpIsLeftAndTheLobbyAsksAgain()
+        {
+            Account a = server.Hall.AddAccount("dave", "secret1", "大卫", 1, 50000);
+            int asked = 0;
+            server.On<Eldeto.Common.WPServer_ReqLoginPriseInfo>((c, m) =>
+            {
+                if (System.Threading.Interlocked.Increment(ref asked) == 1) // the first answer is 3 s late
+                    System.Threading.Tasks.Task.Delay(3000).ContinueWith(t => SendPrizeList(c, a));
+                else
+                    SendPrizeList(c, a);
+            });
+            Run("wait 1");
+            Run("send Camera/Anchor/Logo ClickStartGame");
+            Expect("hall");
+            Run("wait 4");
+            Assert.DoesNotContain("RewardsLoginPanel", Screen());
+            Run("send Camera/Anchor/RootPanel HelpClick");
+            Expect("help");
+            Run("send Camera/Anchor/Help OnBack");
+            Expect("hall");
+            Expect(Panel.Trim('"'));
+            Assert.Equal(2, asked);
+        }
+
+        [Fact]
+        public void J27_AfterASkippedItemTheFirstDrawIsAPlainFetch()
+        {
+            Account a = server.Hall.AddAccount("dave", "secret1", "大卫", 1, 50000);
+            int acks = 0;
+            var taken = new Eldeto.Common.SpecialTimeAwardRespUnit { category = 2, atype = 101 };
+            taken.Items.Add(new Eldeto.Common.PriseCfgValSpec { iValue = 1000, Accepted = true });
+            server.On<Eldeto.Common.WPServer_ReqLoginPriseInfo>((c, m) => SendPrizeList(c, a, taken));
+            server.On<Eldeto.Common.WPServer_FetchPriseAck>((c, m) => System.Threading.Interlocked.Increment(ref acks));
+            Run("wait 1");
+            Run("send Camera/Anchor/Logo ClickStartGame");
+            Expect(Panel.Trim('"'));
+            Run("send " + Panel + " OnClickDraw");
+            Expect("CoinLabel label=\"51500\"");
+            Assert.Equal(51500, a.Coins);
+            Assert.Equal(0, acks);
+        }
     }
 
     /// <summary>J26 on Android: the pay path goes to the Java side, which answers unpaid.</summary>
