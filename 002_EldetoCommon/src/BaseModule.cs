@@ -338,7 +338,7 @@ namespace Eldeto.Common
                     10000),
 
                 // login Game Logic Server
-                new MsgCmdItem(new WPServer_Login(name, psw, false, bindcode),
+                new MsgCmdItem(new WPServer_Login(name, psw, isVisitor, bindcode),
                     OnLoginRet,
                     10000 * 2),
 
@@ -394,7 +394,7 @@ namespace Eldeto.Common
                     MsgCmdItem.CmdType.CMD_CONNECT),
 
                 new MsgCmdItem(new WRServer_Register_Fast(psw), 
-                    OnFastRegRet,
+                    OnRegRet,
                     10000)
             };
 
@@ -723,7 +723,7 @@ namespace Eldeto.Common
                 Debug.Log("Task Done: {0}", success ? "OK." : "ERROR!");
                 foreach (MsgCmdItem o in taskResult)
                 {
-                    Debug.Log("taskResult, ", o);
+                    Debug.Log("taskResult, {0}", o);
                 }
 
                 if (MsgCmdManager.Singleton.Var is VarLogin)

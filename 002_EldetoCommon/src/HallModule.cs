@@ -467,8 +467,9 @@ namespace Eldeto.Common
           }
 
           ServerRoom chosen = maxUsers == -1 ? leastCrowded : busiest;
-          // The first pick for a level is kept for good; later list replies never replace it.
-          if (!HallLogic.levelserverlist.ContainsKey(level))
+          // The first pick for a level is kept for good; later list replies never replace it. A level
+          // without any room is not stored, so a later reply can fill it.
+          if (chosen != null && !HallLogic.levelserverlist.ContainsKey(level))
           {
             HallLogic.levelserverlist.Add(level, chosen);
           }
@@ -778,7 +779,7 @@ namespace Eldeto.Common
           {
             ST_GameScoreLimit ls = *(pNode + i);
             HallLogic.score_limit_list.Add(ls);
-            Debug.Log("-> WPServer_ScoreLimit score[0] = {1}", i, ls);
+            Debug.Log("-> WPServer_ScoreLimit score[{0}] = {1}", i, ls);
           }
         }
       }

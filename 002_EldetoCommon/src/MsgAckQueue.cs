@@ -31,11 +31,16 @@ namespace Eldeto.Common
 
         public int Add(MsgAck item)
         {
-            m_queue.Enqueue(item);
+            int count;
+            lock (m_queue)
+            {
+                m_queue.Enqueue(item);
+                count = m_queue.Count;
+            }
 
             MsgRecvEvent.Set();
 
-            return m_queue.Count;
+            return count;
         }
 
 
@@ -60,9 +65,9 @@ namespace Eldeto.Common
                                 ary.Add(item.msg);
                         }
                     }
-                    // Returns after the first non-null reply. The result tells whether every
-                    // expected id has been matched so far.
-                    return Utils.AllOk(idsAryMatched);
+                    // Returns once every expected id has been matched; otherwise goes on with the
+                    // next queued reply.
+                    if (Utils.AllOk(idsAryMatched)) return true;
                 }
 
             }
@@ -71,12 +76,18 @@ namespace Eldeto.Common
 
         public MsgAck Next()
         {
-            return IsEmpty ? null : m_queue.Dequeue();
+            lock (m_queue)
+            {
+                return IsEmpty ? null : m_queue.Dequeue();
+            }
         }
 
         public void Clear()
         {
-            m_queue.Clear();
+            lock (m_queue)
+            {
+                m_queue.Clear();
+            }
         }
 
         public bool IsEmpty

@@ -136,9 +136,10 @@ namespace Eldeto.Common
                 {
                     Debug.Log("pkt_thread exception: {0}", e.Message);
                     // The exception is recorded on the current item as an ErrTimeout, and the item
-                    // is reported with the done items.
+                    // is reported with the done items; the task has failed.
                     item.msgRecvAry.Add(new ErrTimeout(item.timeout, e.Message));
-                    m_queueDone.Enqueue(item);
+                    if (!m_queueDone.Contains(item)) m_queueDone.Enqueue(item);
+                    success = false;
                 }
                 finally
                 {
@@ -152,11 +153,13 @@ namespace Eldeto.Common
                             Debug.Log("OnTaskDone");
                             OnTaskDone(success, m_queueDone);    // cb
                         }
-                        isDoingTask = false;
-                        m_areTaskDone.Set();
                     }
-                    // Clearing this makes isRunning false and ends the wait loop in RunTask.
-                    m_thread = null;
+                    m_isDone = true;
+                    isDoingTask = false;
+                    m_areTaskDone.Set();
+                    // Clearing this makes isRunning false and ends the wait loop in RunTask; a
+                    // task started meanwhile keeps its own thread.
+                    Interlocked.CompareExchange(ref m_thread, null, Thread.CurrentThread);
                 }
                 
             });
@@ -315,7 +318,8 @@ namespace Eldeto.Common
                     if (!MsgAckQueue.Singleton.IsEmpty) break;
                     j++;
                 }
-                // Each call consumes one queued reply. Replies that match nothing are dropped.
+                // Each call consumes queued replies until all are matched. Replies that match
+                // nothing are dropped.
                 if (MsgAckQueue.Singleton.Find(mtd.m_ackMsgIdsAry, item.msgRecvAry, isAllOk))
                 {
                     success = true;

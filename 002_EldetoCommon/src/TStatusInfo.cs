@@ -21,6 +21,10 @@ namespace Eldeto.Common
         /// </summary>
         int m_cntChecked;
         /// <summary>
+        /// m_ackMsgIdsAry中已经收到的协议
+        /// </summary>
+        bool[] m_checked;
+        /// <summary>
         /// 超时时间
         /// </summary>
         int m_timeout;
@@ -41,6 +45,8 @@ namespace Eldeto.Common
             int min = ackMsgIdsAry.Length < 4 ? ackMsgIdsAry.Length : 4;
             m_ackMsgIdsAry = new Pub.TMsgIds[min];
             Array.Copy(ackMsgIdsAry, m_ackMsgIdsAry, min);
+            m_checked = new bool[min];
+            m_cntChecked = 0;
 
             return true;
         }
@@ -55,12 +61,12 @@ namespace Eldeto.Common
             // A null array means nothing is awaited, or the wait has already finished, so the
             // result is true.
             if (m_ackMsgIdsAry == null) return true;
-            foreach (Pub.TMsgIds id in m_ackMsgIdsAry)
+            for (int i = 0; i < m_ackMsgIdsAry.Length; i++)
             {
-                if (id.Equals(ids))
+                if (!m_checked[i] && m_ackMsgIdsAry[i].Equals(ids))
                 {
-                    // Each matching reply adds to the count, so a repeated id counts twice and can
-                    // finish the wait before the other ids arrive.
+                    // Each expected reply is counted once; a repeated one does not add to the count.
+                    m_checked[i] = true;
                     m_cntChecked++;
                     break;
                 }

@@ -232,7 +232,7 @@ namespace Eldeto.Common {
 
 			try {
 				//将结构体数据拷贝到所分配空间  
-				System.Runtime.InteropServices.Marshal.StructureToPtr (obj, intPtr, true);
+				System.Runtime.InteropServices.Marshal.StructureToPtr (obj, intPtr, false);
 
 				//拷贝到byte数组  
 				System.Runtime.InteropServices.Marshal.Copy (intPtr, bytes, 0, size);

@@ -1,10 +1,13 @@
 using System;
+using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq.Expressions;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -23,6 +26,7 @@ namespace Eldeto.Tests
         private readonly Peer m_peer = new Peer();
         private readonly BlockingCollection<SCMLoginResult> m_results = new BlockingCollection<SCMLoginResult>();
         private readonly BlockingCollection<SCMDisconnectOrHeartMissed> m_missed = new BlockingCollection<SCMDisconnectOrHeartMissed>();
+        private readonly BlockingCollection<bool> m_fastRegs = new BlockingCollection<bool>();
 
         public LoginTaskTests()
         {
@@ -33,6 +37,7 @@ namespace Eldeto.Tests
             {
                 if (main == 1 && sub == 2) m_results.Add((SCMLoginResult)obj);
                 if (main == 1 && sub == 255) m_missed.Add((SCMDisconnectOrHeartMissed)obj);
+                if (main == 1 && sub == 4) m_fastRegs.Add(((SCMFastRegResult)obj).Success);
                 return true;
             });
         }
@@ -52,9 +57,10 @@ namespace Eldeto.Tests
         }
 
         // The login up to the login request: center, proxy (the same peer), version check.
-        private NetworkStream LoginUpToRequest(string name)
+        private NetworkStream LoginUpToRequest(string name, bool visitor = false)
         {
-            HallModule.Singleton.UserLogin(name, "secret", 214);
+            if (visitor) HallModule.Singleton.DoTaskLogin(name, "secret", 214, true);
+            else HallModule.Singleton.UserLogin(name, "secret", 214);
             NetworkStream center = m_peer.Accept();
             Assert.IsType<WCServer_Client_Request_Proxy>(Peer.Read(center));
             Peer.Send(center, new WCServer_Client_Request_Proxy_Ret { localIP = 0x7F000001, localPort = (ushort)m_peer.Port });
@@ -63,8 +69,32 @@ namespace Eldeto.Tests
             Peer.Send(proxy, new WPServer_ProxyReg_Ret());
             Assert.IsType<WPServer_CheckHallVer>(Peer.Read(proxy));
             Peer.Send(proxy, new WPServer_CheckHallVer_Ret());
-            Assert.Equal(name, ((WPServer_Login)Peer.Read(proxy)).Name);
+            WPServer_Login login = (WPServer_Login)Peer.Read(proxy);
+            Assert.Equal(name, login.Name);
+            Assert.Equal(visitor, (login.wLoginWay & WPServer_Login.LOGIN_TYPE_VISITOR) != 0);
             return proxy;
+        }
+
+        // The command manager and the reply queue are internal to the core: reached by reflection.
+        private static object Core(string type)
+        {
+            return typeof(HallModule).Assembly.GetType("Eldeto.Common." + type).GetField("Singleton").GetValue(null);
+        }
+
+        private static object Call(object o, string method, params object[] args)
+        {
+            return o.GetType().GetMethod(method).Invoke(o, args);
+        }
+
+        private static object Ack(Pub.TMsgIds ids, object msg)
+        {
+            return Activator.CreateInstance(typeof(HallModule).Assembly.GetType("Eldeto.Common.MsgAck"), ids, msg);
+        }
+
+        private static bool NoTaskWithin(int ms)
+        {
+            object cmds = Core("MsgCmdManager");
+            return SpinWait.SpinUntil(() => !(bool)cmds.GetType().GetProperty("IsDoingTask").GetValue(cmds), ms);
         }
 
         private static WPServer_Login_UserData UserData(uint id, string nick)
@@ -132,6 +162,98 @@ namespace Eldeto.Tests
                 Thread.Sleep(1000);
                 Assert.False(register.Pending);
             }
+        }
+
+        [Fact]
+        public void VisitorLoginCarriesTheVisitorFlag()
+        {
+            LoginUpToRequest("guest", true);
+        }
+
+        [Fact]
+        public void EmptyTaskLeavesTheNextTaskFreeToRun()
+        {
+            Call(Core("MsgCmdManager"), "RunTask", new MsgCmdItem[0], null, true);
+            NoTaskWithin(1000);
+            Pub.WRS_IP = "127.0.0.1";
+            Pub.WRS_PORT = m_peer.Port;
+            HallModule.Singleton.DoTaskFastRegisterTuiGuang("pw", "tg");
+            Assert.IsType<WRServer_Register_TGIDFast>(Peer.Read(m_peer.Accept()));
+        }
+
+        [Fact]
+        public void FastRegisterReportsTheServersAnswer()
+        {
+            Pub.WRS_IP = "127.0.0.1";
+            Pub.WRS_PORT = m_peer.Port;
+            foreach (bool ok in new[] { false, true })
+            {
+                Assert.True(NoTaskWithin(2000));
+                HallModule.Singleton.DoTaskFastRegister("pw");
+                NetworkStream s = m_peer.Accept();
+                Assert.IsType<WRServer_Register_Fast>(Peer.Read(s));
+                WRServer_Register_Fast_Res res = new WRServer_Register_Fast_Res { iRes = ok ? 0 : 1 };
+                res.LoginName = "guest1";
+                Peer.Send(s, res);
+                bool success;
+                Assert.True(m_fastRegs.TryTake(out success, 5000), "no (1,4) fast register result");
+                Assert.Equal(ok, success);
+            }
+        }
+
+        [Fact]
+        public void RepliesToSeveralIdsAreMatchedWithoutAMatchArray()
+        {
+            object queue = Core("MsgAckQueue");
+            Pub.TMsgIds ret = new Pub.TMsgIds(3, 6), user = new Pub.TMsgIds(3, 7);
+            Call(queue, "Clear");
+            Call(queue, "Add", Ack(ret, "ret"));
+            Call(queue, "Add", Ack(user, "user"));
+            ArrayList got = new ArrayList();
+            Assert.True((bool)Call(queue, "Find", new[] { ret, user }, got, null));
+            Assert.Equal(new object[] { "ret", "user" }, got.ToArray());
+        }
+
+        [Fact]
+        public void RepliesQueuedWhileTheCommandThreadTakesThemAreAllTaken()
+        {
+            object queue = Core("MsgAckQueue");
+            Type ack = typeof(HallModule).Assembly.GetType("Eldeto.Common.MsgAck");
+            ParameterExpression item = Expression.Parameter(typeof(object));
+            Action<object> add = Expression.Lambda<Action<object>>(Expression.Call(Expression.Constant(queue),
+                queue.GetType().GetMethod("Add"), Expression.Convert(item, ack)), item).Compile();
+            Func<object> next = Expression.Lambda<Func<object>>(Expression.Call(Expression.Constant(queue),
+                queue.GetType().GetMethod("Next"))).Compile();
+            object[] replies = new object[500000];
+            for (int i = 0; i < replies.Length; i++) replies[i] = Ack(new Pub.TMsgIds(3, 7), i);
+            Call(queue, "Clear");
+            Thread receive = new Thread(() =>
+            {
+                foreach (object r in replies) add(r);
+            });
+            receive.Start();
+            int taken = 0;
+            while (receive.IsAlive)
+                if (next() != null) taken++;
+            while (next() != null) taken++;
+            Assert.Equal(replies.Length, taken);
+        }
+
+        [Fact]
+        public void StatusWaitEndsOnlyWhenEachExpectedReplyHasCome()
+        {
+            Pub.TMsgIds cmd = new Pub.TMsgIds(3, 5), ret = new Pub.TMsgIds(3, 6), user = new Pub.TMsgIds(3, 7);
+            TStatusInfo status = new TStatusInfo();
+            status.SetInfo(cmd, 1000, ret, user);
+            Assert.False(status.GetStatus(ret));
+            Assert.False(status.GetStatus(ret));   // retransmitted
+            Assert.True(status.GetStatus(user));
+
+            status.SetInfo(cmd, 1000, ret, user);
+            Assert.False(status.GetStatus(ret));   // then this wait times out
+            status.SetInfo(cmd, 1000, ret, user);
+            Assert.False(status.GetStatus(ret));
+            Assert.True(status.GetStatus(user));
         }
 
         [Fact]
