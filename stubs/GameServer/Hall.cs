@@ -362,8 +362,8 @@ namespace EldetoServer
             a.PrizeDate = DateTime.Today;
         }
 
-        /// <summary>The login prize list: today's day to take, or lAskID 0 when it was taken.</summary>
-        void SendLoginPrize(Connection c, Account a)
+        /// <summary>The login prize list: today's day to take (after the units before, if any), or lAskID 0 when it was taken.</summary>
+        public void SendLoginPrize(Connection c, Account a, params object[] before)
         {
             WPServer_RespLoginPriseInfo res = new WPServer_RespLoginPriseInfo();
             if (a != null && !a.PrizeTaken)
@@ -374,7 +374,7 @@ namespace EldetoServer
                 LoginAwardRespUnit unit = new LoginAwardRespUnit { category = (int)PRISE_CATEGORY.PRISE_CATEGORY_LOGIN, atype = (int)PRISE_ITEM.PRISE_ITEM_COIN, focusday = a.PrizeDay };
                 for (int i = 0; i < LoginPrizes.Length; i++)
                     unit.Items.Add(new PriseCfgVal { iValue = LoginPrizes[i], Accepted = i < a.PrizeDay - 1 });
-                res.Items = new ArrayList { unit };
+                res.Items = new ArrayList(before) { unit };
             }
             c.Send(res);
         }

@@ -227,20 +227,6 @@ namespace Eldeto.Tests
             Assert.DoesNotContain("RewardsLoginPanel", Screen());
         }
 
-        /// <summary>The stand-in's prize list (today's login prize), after the given units.</summary>
-        private static void SendPrizeList(Connection c, Account a, params object[] before)
-        {
-            a.PrizeAskId = 77;
-            var unit = new Eldeto.Common.LoginAwardRespUnit { category = 1, atype = 101, focusday = a.PrizeDay };
-            foreach (int v in Hall.LoginPrizes)
-                unit.Items.Add(new Eldeto.Common.PriseCfgVal { iValue = v });
-            var items = new System.Collections.ArrayList(before);
-            items.Add(unit);
-            var res = new Eldeto.Common.WPServer_RespLoginPriseInfo { lAskID = a.PrizeAskId, dwUserID = a.Uid };
-            res.Items = items;
-            c.Send(res);
-        }
-
         [Fact]
         public void J27_AListComingAfterTheHandlerGaveUpIsLeftAndTheLobbyAsksAgain()
         {
@@ -249,9 +235,9 @@ namespace Eldeto.Tests
             server.On<Eldeto.Common.WPServer_ReqLoginPriseInfo>((c, m) =>
             {
                 if (System.Threading.Interlocked.Increment(ref asked) == 1) // the first answer is 3 s late
-                    System.Threading.Tasks.Task.Delay(3000).ContinueWith(t => SendPrizeList(c, a));
+                    System.Threading.Tasks.Task.Delay(3000).ContinueWith(t => server.Hall.SendLoginPrize(c, a));
                 else
-                    SendPrizeList(c, a);
+                    server.Hall.SendLoginPrize(c, a);
             });
             Run("wait 1");
             Run("send Camera/Anchor/Logo ClickStartGame");
@@ -273,7 +259,7 @@ namespace Eldeto.Tests
             int acks = 0;
             var taken = new Eldeto.Common.SpecialTimeAwardRespUnit { category = 2, atype = 101 };
             taken.Items.Add(new Eldeto.Common.PriseCfgValSpec { iValue = 1000, Accepted = true });
-            server.On<Eldeto.Common.WPServer_ReqLoginPriseInfo>((c, m) => SendPrizeList(c, a, taken));
+            server.On<Eldeto.Common.WPServer_ReqLoginPriseInfo>((c, m) => server.Hall.SendLoginPrize(c, a, taken));
             server.On<Eldeto.Common.WPServer_FetchPriseAck>((c, m) => System.Threading.Interlocked.Increment(ref acks));
             Run("wait 1");
             Run("send Camera/Anchor/Logo ClickStartGame");
