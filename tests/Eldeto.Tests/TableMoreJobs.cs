@@ -96,8 +96,11 @@ namespace Eldeto.Tests
             Choose("Pass");
             Assert.Equal("Gang Pass", Offer()); // four tong-2 with the drawn one, or add tiao-3
             Choose("Gang"); // two kongs: the one wanted is tapped in hand
-            Tap(Tiles().First(t => t.Value == "tiao-3").Key); // tiao-3 added to the peng
-            Expect(Hand + "/gangPai[3]/Sprite sprite=\"tiao-3\"");
+            Tap(Tiles().First(t => t.Value == "tiao-3").Key); // tiao-3 added to the peng, the drawn tong-2 joins the hand
+            // on the kong's frame, before the replacement draw, no drawn tile is left beside the hand
+            List<KeyValuePair<string, string>> tiles = FrameShowing("gangPai[3]/Sprite sprite=\"tiao-3\"");
+            Assert.DoesNotContain(tiles, t => t.Key == Hand + "/moPai");
+            Assert.Equal(4, tiles.Count(t => t.Value == "tong-2"));
             Assert.DoesNotContain("pengPai", Screen(Hand));
             for (int i = 0; i < 2; i++)
             {
@@ -107,8 +110,10 @@ namespace Eldeto.Tests
             Assert.Equal("Peng Pass", Offer());
             Choose("Pass");
             Assert.Equal("Gang Pass", Offer()); // the four tong-2 in hand
-            Choose("Gang"); // concealed: three backs
-            Expect(Hand + "/gangPai[7]/Sprite sprite=\"gang_back\"");
+            Tap(Panel + "/GangButton"); // concealed: three backs
+            tiles = FrameShowing("gangPai[7]/Sprite sprite=\"gang_back\"");
+            Assert.DoesNotContain(tiles, t => t.Key == Hand + "/moPai");
+            Assert.Equal(7, tiles.Count); // 13 less two kongs' three
             Assert.Contains("gangPai[6]/Sprite sprite=\"tong-2\"", Screen(Hand));
             Assert.Equal("Peng Pass", Offer());
             Choose("Peng");
@@ -118,6 +123,8 @@ namespace Eldeto.Tests
             Choose("Hu"); // a discarded tiao-7: all pungs (对对胡), 4 fan
             Expect("HuAni(Clone)");
             ExpectMatch("score\\(Clone\\)(\\[\\d\\])?/New Game Object sprite=\"add\"\n.*sprite=\"4\"\n.*sprite=\"0\"\n.*sprite=\"0\"");
+            Run("wait 2"); // the score popups rise, fade and go
+            Assert.DoesNotContain("score(Clone)", Screen());
         }
 
         /// <summary>Runs one frame at a time until the hand shows the text; the tiles in hand on that frame.</summary>
@@ -127,45 +134,6 @@ namespace Eldeto.Tests
                 Run("wait 0.034");
             Assert.Contains(text, Screen(Hand));
             return Tiles();
-        }
-
-        [Fact]
-        public void KongTakesTheDrawnTileIntoTheHandOnceAndTheScoresGo()
-        {
-            Deal(504); // the hand of PengGangHuAndPassFromTheButtonPanel
-            Assert.Equal("Peng Gang Pass", Offer());
-            Choose("Peng");
-            Assert.Equal("Gang Pass", Offer());
-            Choose("Pass");
-            Assert.Equal("Gang Pass", Offer()); // the drawn tile is the fourth tong-2
-            Choose("Gang");
-            Tap(Tiles().First(t => t.Value == "tiao-3").Key); // added kong: the drawn tong-2 joins the hand
-            // on the kong's frame, before the replacement draw, no drawn tile is left beside the hand
-            List<KeyValuePair<string, string>> tiles = FrameShowing("gangPai[3]/Sprite sprite=\"tiao-3\"");
-            Assert.DoesNotContain(tiles, t => t.Key == Hand + "/moPai");
-            Assert.Equal(4, tiles.Count(t => t.Value == "tong-2"));
-            for (int i = 0; i < 2; i++)
-            {
-                Assert.Equal("Gang Pass", Offer());
-                Choose("Pass");
-            }
-            Assert.Equal("Peng Pass", Offer());
-            Choose("Pass");
-            Assert.Equal("Gang Pass", Offer());
-            Tap(Panel + "/GangButton"); // concealed kong of the four tong-2 in hand
-            tiles = FrameShowing("gangPai[7]/Sprite sprite=\"gang_back\"");
-            Assert.DoesNotContain(tiles, t => t.Key == Hand + "/moPai");
-            Assert.Equal(7, tiles.Count); // 13 less two kongs' three
-
-            Assert.Equal("Peng Pass", Offer());
-            Choose("Peng");
-            Assert.Equal("Peng Pass", Offer());
-            Choose("Peng");
-            Assert.Equal("Hu Pass", Offer());
-            Choose("Hu");
-            Expect("score(Clone)");
-            Run("wait 2"); // the score popups rise, fade and go
-            Assert.DoesNotContain("score(Clone)", Screen());
         }
 
         [Fact]
