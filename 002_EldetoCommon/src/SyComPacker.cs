@@ -309,7 +309,7 @@ namespace Eldeto.Common
                     obj = Body(packet);
                 }
                 // After the handlers, so that a task ending on this reply sees what they stored.
-                // IsDoingTask, not isRunning: a stopped worker clears m_thread after the next task may have set it.
+                // IsDoingTask, not isRunning: a worker's thread is still set for a moment after its task is done.
                 if (MsgCmdManager.Singleton.IsDoingTask) MsgAckQueue.Singleton.Add(new MsgAck(cids.ids, obj));
             }
         }
