@@ -28,6 +28,9 @@ namespace Eldeto.Tests
 
         public void Dispose()
         {
+            // No scene is left behind for the direct tests after it, which make their own camera.
+            EngineHost.SceneBuilder = null;
+            EngineHost.LoadScene("");
             File.Delete(m_prefs);
         }
 
