@@ -333,7 +333,7 @@ namespace Eldeto.Common
                     10000),
 
                 // check version
-                new MsgCmdItem(new WPServer_CheckHallVer(338, 1206070),
+                new MsgCmdItem(new WPServer_CheckHallVer(base_def.SORT_ID, 1206070),
                     null,
                     10000),
 
@@ -343,7 +343,7 @@ namespace Eldeto.Common
                     10000 * 2),
 
                 // login Game Logic Server
-                new MsgCmdItem(new CmdNull(new Pub.TMsgIds(3, 7)),
+                new MsgCmdItem(new CmdNull(new Pub.TMsgIds(Pub.MAIN_CLT2HALL, Pub.S_C_GateSrv_List_Ret)),
                     OnLoginRet,
                     10000)
             };
@@ -377,9 +377,7 @@ namespace Eldeto.Common
                     OnModifyInfo,
                     10000)
             };
-            VarModifyInfo vd;
-            vd = new VarModifyInfo();
-            MsgCmdManager.Singleton.RunTask(cmdAry, vd, true);
+            MsgCmdManager.Singleton.RunTask(cmdAry, new VarModifyInfo(), true);
         }
 
         public void DoTaskFastRegister(string psw)
@@ -491,9 +489,7 @@ namespace Eldeto.Common
                     new MsgCmdItem(new WP_WPServer_ComeInRoom(), null, 10000, MsgCmdItem.CmdType.MSG, true)
                 };
 
-                VarChangeTable vd;
-                vd = new VarChangeTable();
-                MsgCmdManager.Singleton.RunTask(cmdAry, vd, true);
+                MsgCmdManager.Singleton.RunTask(cmdAry, new VarChangeTable(), true);
             }
         }
 
@@ -627,8 +623,7 @@ namespace Eldeto.Common
                     // userdata
                     else if (o.msgRecvAry[i] is WPServer_Login_UserData)
                     {
-                        WPServer_Login_UserData user_data = (WPServer_Login_UserData)o.msgRecvAry[i];
-                        loginResult.UserData = user_data;
+                        loginResult.UserData = (WPServer_Login_UserData)o.msgRecvAry[i];
                     }
 
                     // timeout
@@ -685,7 +680,7 @@ namespace Eldeto.Common
                 Debug.Log("OnTaskModify, timeout!");
                 m_modifyInfoRes.Success = false;
                 m_modifyInfoRes.FailInfo = "网络异常!";
-                HandleUiMessages(3, 113, m_modifyInfoRes);
+                HandleUiMessages(Pub.MAIN_CLT2HALL, Pub.SUB_WPSERVER_MODIFY_INFO_RES, m_modifyInfoRes);
             }
         }
 
@@ -753,9 +748,7 @@ namespace Eldeto.Common
                 else if(MsgCmdManager.Singleton.Var is VarChangeTable)
                 {
                     byte errno = 161;
-                    string errmsg;
-                    errmsg = success ? "换桌成功。" : "换桌失败！";
-                    HandleUiMessages(1, 252, new SCMTaskResult(success, errno, errmsg));
+                    HandleUiMessages(1, 252, new SCMTaskResult(success, errno, success ? "换桌成功。" : "换桌失败！"));
                 }
             }
         }
@@ -1002,12 +995,12 @@ namespace Eldeto.Common
             Connect(Pub.CENTER_SERVER_HOST, Pub.CENTER_SERVER_PORT);
             if (Connected)
             {
-                WRServer_Register_Custom v = new WRServer_Register_Custom(password, "", "", 426);
+                WRServer_Register_Custom v = new WRServer_Register_Custom(password, "", "", base_def.STATION_AnHuiDianXin);
                 SendMsg(v, 100);
             }
             else
             {
-                HandleUiMessages(MsgHelper.mainRegister, MsgHelper.subRegisterFastRet,
+                HandleUiMessages(MsgHelper.mainRegister, MsgHelper.subRegisterCustomRet,
                     new WRServer_Register_Custom_Res("网络异常!"));
             }
         }
@@ -1069,7 +1062,7 @@ namespace Eldeto.Common
                     10000,
                     MsgCmdItem.CmdType.CMD_CONNECT, true),
 
-                new MsgCmdItem(new WPServer_GetNewPassword(mobile, checkCode, 424),
+                new MsgCmdItem(new WPServer_GetNewPassword(mobile, checkCode, base_def.STATION_AnHuiYiDong),
                     null,
                     10000),
             };
@@ -1099,14 +1092,14 @@ namespace Eldeto.Common
             SendMsg(new WPServer_FetchPrise(userId, askID, category, priseType, priseNum));
         }
 
-        public void SendUserPropReq(int tmp)
+        public void SendUserPropReq(int reserved)
         {
-            SendMsg(new WPServer_UserItemReq(tmp));
+            SendMsg(new WPServer_UserItemReq(reserved));
         }
 
-        public void SendUseItemReq(int tmp)
+        public void SendUseItemReq(int itemId)
         {
-            SendMsg(new WPServer_UseItemReq(tmp, 0, 0));
+            SendMsg(new WPServer_UseItemReq(itemId, 0, 0));
         }
     }
 }

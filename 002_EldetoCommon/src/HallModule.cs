@@ -117,7 +117,7 @@ namespace Eldeto.Common
                 break;
               case Pub.SUB_WPSERVER_HALLLOGIN_RET:
                 this.OnMsgHallLoginRet(obj);
-                // hooked = false appears to let the message go on past this module to others.
+                // hooked = false lets the message go on to the UI handlers (BaseModule.MessageHandler).
                 // Cases left true are ones this module handles by itself.
                 hooked = false;
                 break;
@@ -382,21 +382,21 @@ namespace Eldeto.Common
         WPServer_ServerListRet msg = (WPServer_ServerListRet)obj;
 
         int c = 0;
-        int td = 0;
+        int count = 0;
 
         // Clamps the server's count to what the fixed listInfo buffer can hold, so a count larger
         // than the buffer never reads past it. If the field is not found or is not a value type,
         // FixedBufferBytes gives int.MaxValue and only msg.count limits the loop.
-        td = Math.Min((int)msg.count, FixedBufferBytes(typeof(WPServer_ServerListRet), "listInfo") / sizeof(ServerNode));
+        count = Math.Min(msg.count, FixedBufferBytes(typeof(WPServer_ServerListRet), "listInfo") / sizeof(ServerNode));
         byte* pByte = msg.listInfo;
         ServerNode* pNode = (ServerNode*)pByte;
         Debug.Log(sizeof(ServerNode));
-        Debug.Log("listInfo[{0}]: {1}", c, td);
+        Debug.Log("listInfo[{0}]: {1}", c, count);
         Debug.Log(">>>{0:X2}, {1:X2}, {2:X2}", *pByte, *(pByte + 1), *(pByte + 2));
-        for (; c < td; c++)
+        for (; c < count; c++)
         {
           ServerNode node = pNode[0];
-          Debug.Log(">>>--{0:d2}/{1:d2} {2}", c, td, node);
+          Debug.Log(">>>--{0:d2}/{1:d2} {2}", c, count, node);
           ++pNode;
 
           // Only rooms of the game being logged into are kept. m_serverlist skips duplicate wActID
@@ -533,7 +533,7 @@ namespace Eldeto.Common
         send.userLogo = HallLogic.m_selfinfo.byUserLogo;
         send.SerialNumberJY = HallLogic.m_selfinfo.bySerialNumberJY;
         send.byClientVer = 6;
-        send.wSort = (ushort)HallLogic.m_selfinfo.wSort;
+        send.wSort = HallLogic.m_selfinfo.wSort;
         send.dwRight = HallLogic.m_selfinfo.byType;
 
         // The username and password sent here are the ones saved by UserLogin.

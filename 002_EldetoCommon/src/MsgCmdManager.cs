@@ -298,7 +298,7 @@ namespace Eldeto.Common
             Pub.TMsgTypeDelegate m;
             bool success = false;
 
-            bool[] isAllOk = new bool[mtd.m_ackMsgIdsAry.Length];
+            bool[] matched = new bool[mtd.m_ackMsgIdsAry.Length];
 
             // Number of 50 ms polls, rounded up: a timeout of 1000 gives 20, a timeout of 1020
             // gives 21.
@@ -309,7 +309,7 @@ namespace Eldeto.Common
 
             Debug.Log("cntOfTimes={0}", cntOfTimes);
 
-            while (j < cntOfTimes && !Utils.AllOk(isAllOk) && !m_areStop.WaitOne(0))
+            while (j < cntOfTimes && !Utils.AllOk(matched) && !m_areStop.WaitOne(0))
             {
                 // j counts only waits that timed out. A signal or a queued reply leaves early
                 // without using a step.
@@ -320,7 +320,7 @@ namespace Eldeto.Common
                 }
                 // Each call consumes queued replies until all are matched. Replies that match
                 // nothing are dropped.
-                if (MsgAckQueue.Singleton.Find(mtd.m_ackMsgIdsAry, item.msgRecvAry, isAllOk))
+                if (MsgAckQueue.Singleton.Find(mtd.m_ackMsgIdsAry, item.msgRecvAry, matched))
                 {
                     success = true;
                     break;
@@ -347,7 +347,7 @@ namespace Eldeto.Common
                     {
                         if (item.handler != null)
                         {
-                            if (isAllOk[j])
+                            if (matched[j])
                             {
                                 success = item.handler(success, mtd.m_ackMsgIdsAry[j], item.msgRecvAry);
                             }

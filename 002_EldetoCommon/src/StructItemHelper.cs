@@ -10,17 +10,17 @@ namespace Eldeto.Common {
 		/// </summary>
 		public unsafe static List<T> GetItems (byte* p, int cnt, int maxLen, bool isVarLen = false) {
 			int offset = 0;
-			int nowOffset = Marshal.SizeOf (typeof (T));
+			int itemSize = Marshal.SizeOf (typeof (T));
 			List<T> ls = new List<T> ();
 			for (int i = 0; i < cnt && offset < maxLen; i++) {
 				if (isVarLen)
-					nowOffset = GetSizeFromHeadByte (p + offset);
+					itemSize = GetSizeFromHeadByte (p + offset);
 				// Stops rather than reading a record that would cross maxLen or repeat forever
 				// with size zero.
-				if (nowOffset <= 0 || nowOffset > maxLen - offset)
+				if (itemSize <= 0 || itemSize > maxLen - offset)
 					break;
-				ls.Add ((T)Utils.BytesToStruct (Utils.CopyBytes (p + offset, nowOffset), typeof (T)));
-				offset += nowOffset;
+				ls.Add ((T)Utils.BytesToStruct (Utils.CopyBytes (p + offset, itemSize), typeof (T)));
+				offset += itemSize;
 			}
 			return ls;
 		}

@@ -46,8 +46,8 @@ namespace Eldeto.Common
             d.AddItem(typeof(WRServer_Register_Fast_Res), Reg(4));
             d.AddItem(typeof(WRServer_Register_TGIDFast), Reg(5), Reg(6));
             d.AddItem(typeof(WRServer_Register_TGIDFast_Res), Reg(6));
-            d.AddItem(typeof(WRServer_Register_Custom), Reg(7), Reg(MsgHelper.subRegisterFastRet));
-            d.AddItem(typeof(WRServer_Register_Custom_Res), Reg(MsgHelper.subRegisterFastRet));
+            d.AddItem(typeof(WRServer_Register_Custom), Reg(7), Reg(MsgHelper.subRegisterCustomRet));
+            d.AddItem(typeof(WRServer_Register_Custom_Res), Reg(MsgHelper.subRegisterCustomRet));
 
             // account, phone
             d.AddItem(typeof(WPServer_Modify_Info), Hall(223), Hall(Pub.SUB_WPSERVER_MODIFY_INFO_RES));
@@ -82,7 +82,7 @@ namespace Eldeto.Common
             d.AddItem(typeof(WPServer_Hal_RequestType), Hall(Pub.SUB_WPSERVER_HALL_REQUEST_TYPE));
             d.AddItem(typeof(WPServer_Hal_RespondType), Hall(231));
             d.AddItem(typeof(WPServer_Hal_ServerInfoEX), Hall(Pub.SUB_WPSERVER_HAL_SERVERINFO_EX));
-            d.AddItem(typeof(WPServer_Hal_PropertyEX), Hall((byte)MainMessageCode.GAME_PLAY_TIP_TIME));
+            d.AddItem(typeof(WPServer_Hal_PropertyEX), Hall(MainMessageCode.GAME_PLAY_TIP_TIME));
             d.AddItem(typeof(WP_WPServerFindSeatEx), Hall(232), Hall(92));
             d.AddItem(typeof(WP_WPServerFindSeatRes), Hall(92));
             d.AddItem(typeof(WP_MSG_ID_TableUSer_EX), Hall(93));
@@ -142,6 +142,6 @@ namespace Eldeto.Common
     public static class MsgHelper
     {
         public const byte mainRegister = Pub.MAIN_REGISTER;
-        public const byte subRegisterFastRet = 8;
+        public const byte subRegisterCustomRet = 8;
     }
 }

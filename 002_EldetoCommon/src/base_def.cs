@@ -185,7 +185,7 @@ namespace Eldeto.Common
         public const byte PROP_BANK_DRAWMONEY_SUCCESS = 1;//取款成功
         public const byte PROP_BANK_DRAWMONEY_FAIL_MONEY_L = 2;// 取款失败,保险箱中的资金低于取款数值
         public const byte PROP_BANK_DRAWMONEY_FAIL_TESTROOM = 3;// 体验场不提供存取金
-        public const byte PROP_BANK_DRAWMONEY_FAIL_PASSushort = 4;// 密码错误
+        public const byte PROP_BANK_DRAWMONEY_FAIL_PASSWORD = 4;// 密码错误
         public const byte PROP_BANK_SAVEMONEY_SUCCESS = 5;// 存储成功
         public const byte PROP_BANK_SAVEMONEY_FAIL_MONEY_L = 6;// 存入失败，您持有的资金低于存入金额
         public const byte PROP_BANK_SAVEMONEY_FAIL_TESTROOM = 7;// 存入失败，体验场不提供存取金
