@@ -104,8 +104,8 @@ public class ActionUtil
 			 height = 480;
 		}
 		
-		int offx  = (854 - width) / 2;
-		int offy  = (480 - height) / 2;
+		int offx  = (GameMain.SCREEN_WIDTH - width) / 2;
+		int offy  = (GameMain.SCREEN_HEIGHT - height) / 2;
 		
 		Orientation	or = GamingData.translateTheDir(direction);
 		switch (or)
@@ -153,7 +153,7 @@ public class ActionUtil
 				pengAction( msgMjPlayGrab.DestTurn , msgMjPlayGrab.OperTurn , MaJiangPai.Convert(msgMjPlayGrab.OperCard)  );
 				break;
 			
-			case MjBaseDef.MJ_MAX_USER://杠
+			case MjBaseDef.MJ_GRABTYPE_GANG_ZG://杠
 			case MjBaseDef.MJ_GRABTYPE_GANG_MX://杠
 			case MjBaseDef.MJ_GRABTYPE_GANG_AN://杠
                 gangAction(msgMjPlayGrab.DestTurn, msgMjPlayGrab.OperTurn, MaJiangPai.Convert(msgMjPlayGrab.OperCard), convertGangType(msgMjPlayGrab.OperID));
@@ -308,7 +308,7 @@ public class ActionUtil
 		
 		switch (gangType)
 		{
-			case MjBaseDef.MJ_MAX_USER://杠
+			case MjBaseDef.MJ_GRABTYPE_GANG_ZG://杠
 				return PengGangType.mingGang;
 			
 			case MjBaseDef.MJ_GRABTYPE_GANG_MX://杠

@@ -109,7 +109,7 @@ public class ButtonPanelUtil
     }
 
     /// <summary>
-    /// A MJ_MAX_USER entry means kong on the played card, which is sent at once. Otherwise the
+    /// A MJ_GRABTYPE_GANG_ZG entry means kong on the played card, which is sent at once. Otherwise the
     /// concealed and added-kong candidates are combined. A single candidate is sent directly;
     /// several open the selection view, which must later be closed through clearGangState.
     /// </summary>
@@ -121,11 +121,11 @@ public class ButtonPanelUtil
 		
 		DebugManager.Log("@@@@xyz@@@@   GangAction ");
 		printDictionary(OperCards);
-		if(OperCards.ContainsKey(MjBaseDef.MJ_MAX_USER))
+		if(OperCards.ContainsKey(MjBaseDef.MJ_GRABTYPE_GANG_ZG))
 		{
 		
 			 MsgMjUserGang  Msg = new  MsgMjUserGang();
-			Msg.GangOper = MjBaseDef.MJ_MAX_USER;
+			Msg.GangOper = MjBaseDef.MJ_GRABTYPE_GANG_ZG;
 			Msg.OperCard = mjOperFlagMsg.PlayedCard;
 			MaJiangGameModule.Instance.SendMsg(Msg);
 

@@ -161,7 +161,7 @@ public class ChaTingUtil
 
         // Keeps the panel's right edge near the button at x 389, shifting left by the scaled
         // width.
-        newObj.transform.localPosition = new Vector3(389 - bgWidth*rate + 70-35, -78, -25);
+        newObj.transform.localPosition = new Vector3(buttonX - bgWidth*rate + 70-35, -78, -25);
         CreateTingMjPai(maJiangPaiList, newObj.transform, start, width, offset);
         ChaTingPanel = newObj;
     }

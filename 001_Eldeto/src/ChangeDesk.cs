@@ -125,14 +125,14 @@ public class ChangeDesk : MonoBehaviour
         DebugManager.Log("----Change Desk----FindNewSeat----");
         // Step one of three: the seat reply leads to DoLeft, then the left-room reply leads to
         // DoReComeinRoom.
-        RoomModule.Singleton.FindSeatEx(2, LastRoomId, LastRoomStation);
+        RoomModule.Singleton.FindSeatEx(WP_WPServerFindSeatEx.OP.EM_CHANGE_SEAT, LastRoomId, LastRoomStation);
     }
 
     /// <summary>离开(第一个：换桌)</summary>
     protected void DoLeft()
     {
         DebugManager.LogToFile("----Change Desk----DoLeft----");
-        RoomModule.Singleton.SendRoomLeft(0);
+        RoomModule.Singleton.SendRoomLeft((byte)WPServer_RoomLeft._TYPE.Normal);
     }
 
     /// <summary>申请进入</summary>

@@ -74,7 +74,7 @@ public class ClickLoginBtn : MonoBehaviour {
         }
         common = GameObject.Find("Camera").GetComponent<CommModule>();
         common.RegUiMsgHandler(new UiMsgHandler(UIhandleMessage));
-        common.Login(account, password, (ushort)214, GameMain.VerifyCode);
+        common.Login(account, password, (ushort)GameMain.GAME_ID, GameMain.VerifyCode);
     }
 
 	private bool UIhandleMessage(MsgItem item)

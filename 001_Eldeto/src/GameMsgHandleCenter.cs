@@ -92,14 +92,14 @@ public class GameMsgHandleCenter
             s_HallMsgsNum--;
         }
 
-        if (item.idMain == 1)
+        if (item.idMain == Pub.MAIN_UI_MSG)
         {
 			// A main-code 1 message that is still among the queued hall messages is swallowed
 			// without processing.
 			if(s_HallMsgsNum >= 0){
 				return true;
 			}
-            if (item.idSub == 255)
+            if (item.idSub == Pub.SUB_UI_HEART_MISSED)
             {
                 // Code 255 marks a disconnect or missed heartbeat; only an error flag turns the
                 // client offline.
@@ -114,7 +114,7 @@ public class GameMsgHandleCenter
             return false;
         }
 
-        if (item.idMain == 3)
+        if (item.idMain == Pub.MAIN_CLT2HALL)
         {
             // Prepare-time messages are handled even while older hall messages are still being
             // drained.

@@ -38,12 +38,12 @@ public class GlobalInit : MonoBehaviour
 	
 	void Adaption ()
 	{
-		float screen = Mathf.Min (Screen.width, Screen.height);
-		float screen1 = Mathf.Max (Screen.width, Screen.height);
-		float nowRate = screen / 480f * 854f / screen1;
+		float shortSide = Mathf.Min (Screen.width, Screen.height);
+		float longSide = Mathf.Max (Screen.width, Screen.height);
+		float nowRate = shortSide / GameMain.SCREEN_HEIGHT * GameMain.SCREEN_WIDTH / longSide;
 		
 		UIRoot.list [0].scalingStyle = UIRoot.Scaling.FixedSize;
-		float height = 480f;
+		float height = GameMain.SCREEN_HEIGHT;
 		if (nowRate > 1f) {
 			height = height * nowRate;
 		}

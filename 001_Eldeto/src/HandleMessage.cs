@@ -32,9 +32,9 @@ public class HandleMessage : MonoBehaviour {
     /// </summary>
     private bool UIhandleMessage(MsgItem item)
     {
-        if (item.idMain == 0x03)
+        if (item.idMain == Pub.MAIN_CLT2HALL)
         {
-            if (item.idSub == 0x25)
+            if (item.idSub == Pub.SUB_WPSERVER_HALLLOGIN_RET)
             {
                 WPServer_HallLogin_Ret retMsg = (WPServer_HallLogin_Ret)item.msg;
                 if (retMsg.iRes == 0)
@@ -106,14 +106,14 @@ public class HandleMessage : MonoBehaviour {
                 print("come in room failed");
                 leftGame(GameMain.Get("roomFail1"));
             }
-            else if (item.idSub == 66)            //错误提示
+            else if (item.idSub == Pub.SUB_WPSERVER_HINT_MSG)            //错误提示
             {
                 WP_WPServer_Hint_Msg msg = (WP_WPServer_Hint_Msg)item.msg;
                 string hintStr = msg.HintString;
                 GameMain.IsOfflineReIn = false;
                 ClickRoom.showeComeInRoomError(hintStr);
             }
-            else if (item.idSub == 50)            //错误提示带钱数
+            else if (item.idSub == Pub.SUB_WPSERVER_HINT_MSG_EX)            //错误提示带钱数
             {
                 WP_WPServer_Hint_Msg_Ex msg = (WP_WPServer_Hint_Msg_Ex)item.msg;
                 string hintStr = msg.HintString;
@@ -125,7 +125,7 @@ public class HandleMessage : MonoBehaviour {
                 WP_WPServe_CutUser_Return msg = (WP_WPServe_CutUser_Return)item.msg;
                 OfflineReComeIn.HandleCutUserReturnMsg(msg);
             }
-            else if (item.idSub == 0x2A)     //房间钱数信息
+            else if (item.idSub == Pub.SUB_WPSERVER_HAL_SERVER_INFO_21)     //房间钱数信息
             {
                 WPServer_Hal_ServerInfo21 ret = (WPServer_Hal_ServerInfo21)item.msg;
                 ClickRoom.showRoomFeeRule(ret);
@@ -153,12 +153,12 @@ public class HandleMessage : MonoBehaviour {
                     ClickRoom.StopAnimationOnly();
                 }
             }
-            else if (item.idSub == 144)     //中断
+            else if (item.idSub == Pub.SUB_BANK_SERVER_CUT)     //中断
             {
                 DebugManager.Log(" HandleMessage  WpMsgs.WP_MSG_ID_SERVER_CUT");
                 ClickRoom.showeComeInRoomError(GameMain.Get("netReLogin"), ClickRoom.reLogin, false);
             }
-            else if (item.idSub == 40)//WPServer_Hall_UserData22
+            else if (item.idSub == Pub.SUB_WPSERVER_HAL_USERDATA_22)//WPServer_Hall_UserData22
             {
                 // The payload is a Hashtable keyed by user id. Only the entry for the player's own
                 // id is read.
@@ -200,7 +200,7 @@ public class HandleMessage : MonoBehaviour {
                 // the raw wUserNum.
                 RootPanel.setPlayUser(OnlineNumHelper.OnlineNum);
             }
-            else if (item.idSub == 119)     //See Net Message
+            else if (item.idSub == MainMessageCode.GAME_PLAY_TIP_TIME)     //See Net Message
             {
                 MaJiangGameModule.Instance.HandlePrepareTimeMsg((WPServer_Hal_PropertyEX)item.msg);
             }
@@ -209,9 +209,9 @@ public class HandleMessage : MonoBehaviour {
             }
         }
 
-        if (item.idMain == 0x01)
+        if (item.idMain == Pub.MAIN_UI_MSG)
         {
-            if (item.idSub == 255)
+            if (item.idSub == Pub.SUB_UI_HEART_MISSED)
             {
                 SCMDisconnectOrHeartMissed v = (SCMDisconnectOrHeartMissed)item.msg;
                 // Only an error disconnect prompts a re-login. A disconnect that is not an error

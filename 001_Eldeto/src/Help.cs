@@ -115,7 +115,7 @@ public class Help : MonoBehaviour {
             return;
         }
 
-        int gameid = 214;
+        int gameid = GameMain.GAME_ID;
         string parm = "gameid=" + gameid
             + "&uid=" + GameMain.CurrentUser.Uid
             + "&loginname=" + HttpManager.UrlEncode(GameMain.CurrentUser.LoginName)

@@ -34,8 +34,8 @@ public class Mall : MonoBehaviour {
 
 
 
-	private int sortid = 338;
-	private int gameid =214;
+	private int sortid = base_def.SORT_ID;
+	private int gameid =GameMain.GAME_ID;
 
 	void Update ()
 	{

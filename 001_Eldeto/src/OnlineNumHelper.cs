@@ -45,7 +45,7 @@ public class OnlineNumHelper
 	protected static void RequestOnlineNum()
 	{
 		WPServer_Req_GameUser_Num msg = new WPServer_Req_GameUser_Num();
-		msg.wGameID = 214;
+		msg.wGameID = GameMain.GAME_ID;
 		HallModule.Singleton.SendMsg(msg, 100);
 	}
 	

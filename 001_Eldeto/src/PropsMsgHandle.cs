@@ -14,7 +14,7 @@ class PropsMsgHandle
 	private const string TAG="PropsMsgHandle";
 
 	/*register msg*/
-	private const  byte mainId= 3;
+	private const  byte mainId= Pub.MAIN_CLT2HALL;
 
 	private delegate bool msgHandleProxy(object obj);
 	

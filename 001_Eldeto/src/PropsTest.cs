@@ -93,7 +93,7 @@ class PropsTest:MonoBehaviour
 		WPServer_ItembagUpdate rep = new WPServer_ItembagUpdate();
 		List<ItemUpdateData>  items = new List<ItemUpdateData>();
 		ItemUpdateData data = new ItemUpdateData();
-		data.byOpt=1;
+		data.byOpt=(byte)ItemUpdateType.ITEM_OPT_DEL;
 		// The entry of the used item, looked up by its id.
 		data.cItemData=Props.MyProps.Find(item => item.iItemID==id);
 		items.Add(data);

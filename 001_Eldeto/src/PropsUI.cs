@@ -22,7 +22,7 @@ class PropsUI : MonoBehaviour
 	private const string LOCALE_TAG="props_xml";
 
 	public static string BASE_URL="https://mpay.example/pay/";
-	private static int gameid= 214;
+	private static int gameid= GameMain.GAME_ID;
 	private static int uid=0;
 	/// <summary>
 	/// Read by Start to choose the opening tab, so Show sets it before the prefab starts.

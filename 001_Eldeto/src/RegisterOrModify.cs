@@ -147,8 +147,7 @@ public class RegisterOrModify : MonoBehaviour
 
     void SendLoginRequest()
     {
-        // 214 is passed unchanged as the third login argument.
-        common.Login(loginName, password, 214, string.Empty);
+        common.Login(loginName, password, GameMain.GAME_ID, string.Empty);
         DebugManager.Log("Send Login---->>>>---");
     }
 
@@ -162,7 +161,7 @@ public class RegisterOrModify : MonoBehaviour
         }
 
         // Main id 3 with sub id 113 is the reply to ModifyInfo; iRes 0 means success.
-        if (item.idMain == 3 && item.idSub == 113)
+        if (item.idMain == Pub.MAIN_CLT2HALL && item.idSub == Pub.SUB_WPSERVER_MODIFY_INFO_RES)
         {
             WPServer_Modify_Info_Res ret = (WPServer_Modify_Info_Res)item.msg;
             DebugManager.Log("fill person data  ret.iRes ", ret.iRes);
@@ -225,7 +224,7 @@ public class RegisterOrModify : MonoBehaviour
                 GameMain.CurrentUser.LoginName = loginName;
                 GameMain.setUserInfo(result.UserData);
                 GameMain.serverList = HallLogic.serverlist;
-                GameMain.LastLoginType = 0;
+                GameMain.LastLoginType = Constant.LAST_LOGIN_TYPE_NORMAL;
 
                 GameMain.saveLocalUserInfo();
 

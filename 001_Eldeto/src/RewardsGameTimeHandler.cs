@@ -91,7 +91,7 @@ public class RewardsGameTimeHandler : MonoBehaviour
     /// </summary>
     public bool HandleMsgs(MsgItem item)
     {
-        if (item.idMain != 3)
+        if (item.idMain != Pub.MAIN_CLT2HALL)
         {
             return false;
         }

@@ -80,7 +80,7 @@ public class RewardsLoginHandler : MonoBehaviour
     /// </summary>
     public bool HandleMsgs(MsgItem item)
     {
-        if (item.idSub == 161)//prize list resp
+        if (item.idSub == Pub.SUB_WPSERVER_LOGIN_PRISE_INFO)//prize list resp
         {
             Debug.Log("----RewardsLoginHandler----receive---WPServer_RespLoginPriseInfo--askid=" + WPServer_RespLoginPriseInfoAll.lAskID);
             // An ask id of zero or less means there is nothing to claim.

@@ -24,7 +24,7 @@ public class RewardsModule : MonoBehaviour
     {
         get
         {
-            return 214;
+            return GameMain.GAME_ID;
         }
     }
 
@@ -61,7 +61,7 @@ public class RewardsModule : MonoBehaviour
 
     protected bool HandleMsgs(MsgItem item)
     {
-        if (item.idMain != 3)
+        if (item.idMain != Pub.MAIN_CLT2HALL)
         {
             return false;
         }

@@ -50,7 +50,7 @@ public class RewardsSpecialTimePanel : RewardsPopPanelBase
         Panel.transform.parent = parent.transform;
         Panel.transform.localScale = prefab.transform.localScale;
         // A z of -100 puts the panel in front of its siblings in the parent.
-        Panel.transform.localPosition = new Vector3(0f, 0f, -100f);
+        Panel.transform.localPosition = new Vector3(0f, 0f, RewardsModule.BASE_Z);
 
         // Returns null if the prefab has no RewardsSpecialTimePanel component.
         return Panel.GetComponent<RewardsSpecialTimePanel>();

@@ -96,7 +96,7 @@ public class RootPanel : MonoBehaviour
     private void SendGetCoinRequest()
     {
         hall = GameMain.Hall;
-        hall.GameId = 214;
+        hall.GameId = GameMain.GAME_ID;
         hall.RegisterMsgHandler(this.UIhandleMessage,null,false);
         hall.SendGetJettonMoney();
         
@@ -131,7 +131,7 @@ public class RootPanel : MonoBehaviour
     {
         DebugManager.Log("start---hall--RootPanel  ");
         TaskUtil.ShowNewTaskHint(GameObject.Find("taskHint"));
-		TaskUtil.sendGetAllTaskDataMsg(214, (int)GameMain.CurrentUser.Uid);
+		TaskUtil.sendGetAllTaskDataMsg(GameMain.GAME_ID, (int)GameMain.CurrentUser.Uid);
         string name = GameMain.CurrentUser.Nickname;
         bool sex = GameMain.CurrentUser.Sex;
         // Shows the cached coin at once, then asks the server for the current amount.

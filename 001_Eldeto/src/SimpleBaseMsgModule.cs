@@ -44,7 +44,7 @@ public class SimpleBaseMsgModule
     public bool ReceiveMsg(byte idMain, byte idSub, object msg)
     {
         //只处理好友相关的消息
-        if (idMain != 3)
+        if (idMain != Pub.MAIN_CLT2HALL)
         {
             // Only main id 3 is queued; any other message is left to other handlers, because false
             // is returned.

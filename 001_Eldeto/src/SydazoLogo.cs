@@ -46,7 +46,7 @@ public class SydazoLogo : MonoBehaviour
 		GameMain.ChannelInfoAndDeviceBrand ();
 		
 		hall = GameMain.Hall;
-		hall.GameId = 214;
+		hall.GameId = GameMain.GAME_ID;
 	}
 
 	//普通登录

@@ -125,7 +125,7 @@ public class TaskUtil : MonoBehaviour
 
         DebugManager.Log("TaskUtil_HandleTaskMsgs in    item " + item);
 
-        if (item.idMain != 3) return false;
+        if (item.idMain != Pub.MAIN_CLT2HALL) return false;
 
         DebugManager.Log("TaskUtil_HandleTaskMsgs2 ");
         if (item.idSub == 209 ||

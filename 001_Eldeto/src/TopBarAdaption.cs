@@ -5,8 +5,8 @@ public class TopBarAdaption : MonoBehaviour {
 	void Start () {
 		float scaleY=transform.localScale.y;
 		// The width is clamped to at least 854, so narrow screens still get a bar 854 units wide.
-		if (Screen.width < 854) {
-			transform.localScale = new Vector3 (854, scaleY, 1);
+		if (Screen.width < GameMain.SCREEN_WIDTH) {
+			transform.localScale = new Vector3 (GameMain.SCREEN_WIDTH, scaleY, 1);
 		} else {
 			transform.localScale = new Vector3 (Screen.width, scaleY, 1);
 		}

@@ -48,7 +48,7 @@ public class Verify : MonoBehaviour
         }
         GameMain.VerifyCode = result;
         HallLogic.login_with_mobile = false;
-        GameMain.LastLoginType = 0;
+        GameMain.LastLoginType = Constant.LAST_LOGIN_TYPE_NORMAL;
         Application.LoadLevel("connecting");
     }
     /// <summary>
@@ -65,7 +65,7 @@ public class Verify : MonoBehaviour
         }
         GameMain.VerifyCode = result;
         HallLogic.login_with_mobile = true;
-        GameMain.LastLoginType = 0;
+        GameMain.LastLoginType = Constant.LAST_LOGIN_TYPE_NORMAL;
         Application.LoadLevel("connecting");
     }
     /// <summary>
@@ -94,7 +94,7 @@ public class Verify : MonoBehaviour
     {
         // Only the bind-mobile response (main 3, sub 17) is handled; every message is reported as
         // handled.
-        if (item.idMain == 3 && item.idSub == 17)
+        if (item.idMain == Pub.MAIN_CLT2HALL && item.idSub == 17)
         {
             WPServer_Bind_Mobile_Resp m_reslut = (WPServer_Bind_Mobile_Resp)item.msg;
             string message = string.Empty;

@@ -23,7 +23,7 @@ public class VerifyPhone : MonoBehaviour
             String phoneStr = phone.text;
             String codeStr = verifyCode.text;
 
-            common.LORSANIXGetNewPassword(phoneStr, codeStr, (ushort)214);
+            common.LORSANIXGetNewPassword(phoneStr, codeStr, (ushort)GameMain.GAME_ID);
 
         }
     }
@@ -52,7 +52,7 @@ public class VerifyPhone : MonoBehaviour
             showDialog("手机号码不符合规则");
             return;
         }
-        common.LORSANIXGetCheckCode(txtPhone, (ushort)214);
+        common.LORSANIXGetCheckCode(txtPhone, (ushort)GameMain.GAME_ID);
     }
 
 
@@ -73,7 +73,7 @@ public class VerifyPhone : MonoBehaviour
 
     bool UIHandleMessage(MsgItem item)
     {
-        if (item.idMain == 3 && item.idSub == 118)
+        if (item.idMain == Pub.MAIN_CLT2HALL && item.idSub == 118)
         {
             WPServer_GetNewPassword_Res ret = (WPServer_GetNewPassword_Res)item.msg;
             if (ret.Success)
@@ -88,7 +88,7 @@ public class VerifyPhone : MonoBehaviour
             }
         }
 
-        if (item.idMain == 3 && item.idSub == 116)
+        if (item.idMain == Pub.MAIN_CLT2HALL && item.idSub == 116)
         {
             WPServer_GetCheckCode_Res ret = (WPServer_GetCheckCode_Res)item.msg;
             DebugManager.Log(" ret.Success " + ret.Success);

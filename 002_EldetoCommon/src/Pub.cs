@@ -3,7 +3,7 @@ using System;
 namespace Eldeto.Common
 {
     /// <summary>
-    /// Message ids, the id types and the server addresses. Values fixed by literals in the UI:
+    /// Message ids, the id types and the server addresses. Values fixed by the UI code:
     /// main 3 = hall, (3,0x25) (3,0x2A) (3,40) (3,50) (3,66) (3,113) (3,144) (3,161), (3,7) for
     /// the login tail; main 1 is for local UI events. The other values are free but distinct.
     /// </summary>

@@ -809,7 +809,7 @@ namespace EldetoServer
             if (n == 3 && wall.Count > 0)
             {
                 flag.Flag |= MjBaseDef.MJ_GRABTYPE_GANG_ZG;
-                flag.OperCards[MjBaseDef.MJ_MAX_USER] = new MjUICardList(new[] { card });
+                flag.OperCards[MjBaseDef.MJ_GRABTYPE_GANG_ZG] = new MjUICardList(new[] { card });
             }
             if (flag.Flag == MjBaseDef.MJ_GRABTYPE_NULL)
                 return 0;
@@ -831,7 +831,7 @@ namespace EldetoServer
             for (int k = peng ? 2 : 3; k > 0; k--)
                 me.Hand.Remove(card);
             me.Melds.Add(new Meld { Type = peng ? MjBaseDef.MJ_GRABTYPE_PENG : MjBaseDef.MJ_GRABTYPE_GANG_ZG, Card = card, From = from });
-            Send(new MsgMjPlayGrab { OperID = peng ? MjBaseDef.MJ_GRABTYPE_PENG : MjBaseDef.MJ_MAX_USER, OperTurn = (SitDirection)Me, DestTurn = (SitDirection)from, OperCard = (MjUICardType)card });
+            Send(new MsgMjPlayGrab { OperID = peng ? MjBaseDef.MJ_GRABTYPE_PENG : MjBaseDef.MJ_GRABTYPE_GANG_ZG, OperTurn = (SitDirection)Me, DestTurn = (SitDirection)from, OperCard = (MjUICardType)card });
             return peng ? 2 : 3;
         }
 

@@ -142,14 +142,14 @@ namespace Eldeto.Tests
             MsgMjOperFlag flag = new MsgMjOperFlag();
             flag.Flag = MjBaseDef.MJ_GRABTYPE_PENG | MjBaseDef.MJ_GRABTYPE_GANG_ZG;
             flag.PlayedCard = MjUICardType.TIAO_3;
-            flag.OperCards[MjBaseDef.MJ_MAX_USER] = new MjUICardList(new byte[] { (byte)MjUICardType.TIAO_3 });
+            flag.OperCards[MjBaseDef.MJ_GRABTYPE_GANG_ZG] = new MjUICardList(new byte[] { (byte)MjUICardType.TIAO_3 });
 
             byte[] body = MsgBase.ToWireBody(flag);
             MsgMjOperFlag back = (MsgMjOperFlag)MsgBase.FromWireBody(body, 0, body.Length);
 
             Assert.True(back.IsCanPeng && back.IsCanGang);
             Assert.False(back.IsCanHu || back.IsCanTing);
-            Assert.Equal(MjUICardType.TIAO_3, back.OperCards[MjBaseDef.MJ_MAX_USER][0]);
+            Assert.Equal(MjUICardType.TIAO_3, back.OperCards[MjBaseDef.MJ_GRABTYPE_GANG_ZG][0]);
         }
 
         [Fact]

@@ -353,7 +353,7 @@ namespace Eldeto.Game.MaJiang.Base
 
     /// <summary>
     /// What the player may do now. Flag holds MJ_GRABTYPE_* bits; OperCards lists the kong tiles
-    /// by kind: MJ_MAX_USER (= GANG_ZG, on the discard), MJ_GRABTYPE_GANG_AN, MJ_GRABTYPE_GANG_MX.
+    /// by kind: MJ_GRABTYPE_GANG_ZG (on the discard), MJ_GRABTYPE_GANG_AN, MJ_GRABTYPE_GANG_MX.
     /// </summary>
     public class MsgMjOperFlag : MsgBase
     {
@@ -446,7 +446,7 @@ namespace Eldeto.Game.MaJiang.Base
     }
 
     /// <summary>
-    /// GangOper: MJ_MAX_USER (on the discard), MJ_GRABTYPE_GANG_AN or MJ_GRABTYPE_GANG_MX.
+    /// GangOper: MJ_GRABTYPE_GANG_ZG (on the discard), MJ_GRABTYPE_GANG_AN or MJ_GRABTYPE_GANG_MX.
     /// </summary>
     public class MsgMjUserGang : MsgBase
     {
@@ -490,7 +490,7 @@ namespace Eldeto.Game.MaJiang.Base
     }
 
     /// <summary>
-    /// A claim made: OperTurn claims OperCard with OperID (PENG, MJ_MAX_USER, GANG_MX, GANG_AN,
+    /// A claim made: OperTurn claims OperCard with OperID (PENG, GANG_ZG, GANG_MX, GANG_AN,
     /// TING or HU) from DestTurn (the discarder; the claimer itself for GANG_AN / GANG_MX).
     /// </summary>
     public class MsgMjPlayGrab : MsgBase

@@ -16,7 +16,7 @@ namespace Eldeto.Game.MaJiang.Base
 		private MjPileInfoList[] m_CardPiles;
 		private byte m_EndType;
 
-		public MsgUserHu() : base(5242881u)
+		public MsgUserHu() : base((uint)MessageCommand.MJ_RESULT_WIN)
 		{    
 		}
 
@@ -131,7 +131,7 @@ namespace Eldeto.Game.MaJiang.Base
 		private byte m_Idx;
 		private MjHuBaseData[] m_HuCardList;
 
-		public MsgHuCardInfo() : base(5242882u)
+		public MsgHuCardInfo() : base((uint)MessageCommand.MJ_RESULT_WIN_CARD)
 		{
 		}
 
@@ -191,7 +191,7 @@ namespace Eldeto.Game.MaJiang.Base
         //听牌
         private TingBaseInfo[] m_TingPlayCardList;
 
-        public MsgChaTingWhenPlayCard() : base(5242899u)
+        public MsgChaTingWhenPlayCard() : base((uint)MessageCommand.MJ_RESULT_OUTCARD_INFORM_TING)
 		{	
 		}
 
@@ -243,7 +243,7 @@ namespace Eldeto.Game.MaJiang.Base
         private byte m_TotalScore;
         private CanHuCardInfo[] m_TingHuCardList;
 
-        public MsgChaTing() : base(5242900u)
+        public MsgChaTing() : base((uint)MessageCommand.GAME_INFORM_TING)
 		{	
 		}
 

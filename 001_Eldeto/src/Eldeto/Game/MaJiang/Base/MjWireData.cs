@@ -35,8 +35,8 @@ namespace Eldeto.Game.MaJiang.Base
     }
 
     /// <summary>
-    /// One claimed set of a seat: how it was claimed (MJ_GRABTYPE_PENG, MJ_GRABTYPE_GANG_ZG (=
-    /// MJ_MAX_USER), _GANG_MX or _GANG_AN), the tile, the seat it came from (the owner for own
+    /// One claimed set of a seat: how it was claimed (MJ_GRABTYPE_PENG, MJ_GRABTYPE_GANG_ZG,
+    /// _GANG_MX or _GANG_AN), the tile, the seat it came from (the owner for own
     /// kongs) and the owner.
     /// </summary>
     public class MjPileInfo

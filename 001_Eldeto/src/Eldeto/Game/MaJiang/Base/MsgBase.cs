@@ -154,9 +154,8 @@ namespace Eldeto.Game.MaJiang.Base
     }
 
     /// <summary>
-    /// Game message ids (= MsgBase.MsgId of each class). The four 0x5000xx ids of Message.cs are
-    /// fixed; the rest are this project's. HALL_USERCHAT is not a game id but the hall sub id of
-    /// the chat message (main 3).
+    /// Game message ids (= MsgBase.MsgId of each class). HALL_USERCHAT is not a game id but the
+    /// hall sub id of the chat message (main 3).
     /// </summary>
     public enum MessageCommand : uint
     {

@@ -722,7 +722,7 @@ namespace Eldeto.Game.MaJiang.Base
 			// update below: adjust the position of the mj pai rows, making it nearby "center" of desk [ so that the icon looks good]
 			
 			// x is half of the width of the mj cards
-			x = (mjPaiWidth * 13 - interval * 12) / 2;
+			x = (mjPaiWidth * perLineCount - interval * (perLineCount - 1)) / 2;
 			
 			// Vertical placement depends on GameUtil.getYOffset and two tile heights (104) above
 			// the hand baseline. Changing mjPaiHeight moves the whole desk.
@@ -1125,7 +1125,7 @@ namespace Eldeto.Game.MaJiang.Base
 			}
 			
 			// x is half of the width of the mj cards
-			x = (mjPaiWidth * 13 - interval * 12) / 2;
+			x = (mjPaiWidth * perLineCount - interval * (perLineCount - 1)) / 2;
 			
 			deskObj.transform.localPosition = new Vector3(deskObj.transform.localPosition.x + x, GameUtil.getYOffset(deskObj) * 0.45f - 21 - mjPaiHeight * 2 - 20, deskObj.transform.localPosition.z);
 			
@@ -1656,7 +1656,7 @@ namespace Eldeto.Game.MaJiang.Base
 			
 			// Half of a full column: (30*13 - 7*12)/2 = (390-84)/2 = 153. The desk is raised by
 			// this so a full column centres, minus 5.
-			y = (mjPaiWidth * 13 - interval * 12) / 2;					
+			y = (mjPaiWidth * perLineCount - interval * (perLineCount - 1)) / 2;					
 			
 			deskObj.transform.localPosition = new Vector3(deskObj.transform.localPosition.x, deskObj.transform.localPosition.y + y - 5, deskObj.transform.localPosition.z);
 			Obj_desk_left = deskObj;
@@ -2071,7 +2071,7 @@ namespace Eldeto.Game.MaJiang.Base
 			
 			// Same 153 half-column as the left desk, applied downward because this column grows
 			// upward.
-			y = (mjPaiWidth * 13 - interval * 12) / 2;
+			y = (mjPaiWidth * perLineCount - interval * (perLineCount - 1)) / 2;
 			
 			deskObj.transform.localPosition = new Vector3(deskObj.transform.localPosition.x, deskObj.transform.localPosition.y - y + 5 , deskObj.transform.localPosition.z);
 			Obj_desk_right = deskObj;
