@@ -23,13 +23,13 @@ public class ActionSoundUtil
 	/// <summary>
 	/// ID 对象 性别 动作
 	/// </summary>
-	public static void playSound(AudioType type, SitDirection DstTurn)
+	public static void playSound(AudioType type, SitDirection seat)
     {
         // The key has the form type-self-sex-0: e.g. a peng by the current seat with Sex true
         // gives "2-0-1-0".
         string shuzi = ((int)type).ToString()+"-"; // 第一位
-		shuzi += (DstTurn == GamingData.CurrentIdx) ? "0-" : "1-";// 第二位
-        shuzi += GamingData.CardPlayers[(int)DstTurn].Sex ? "1-" : "0-";// 第三位
+		shuzi += (seat == GamingData.CurrentIdx) ? "0-" : "1-";// 第二位
+        shuzi += GamingData.CardPlayers[(int)seat].Sex ? "1-" : "0-";// 第三位
         shuzi += "0";// 第四位
         SoundManager.Play(shuzi, SoundType.SPEAK);
         // The fixed effect plays with every action voice, after the voice.

@@ -106,7 +106,7 @@ public class ChaHuUtil
         GameObject prefab = (GameObject)Resources.Load("Prefabs/Game/UserHuPai");
         int firstHeight = -50;
         int huPaiHeight = 185;
-        int line = 9;
+        int rowGap = 9;
         
 
         // Rows start 279 left of the panel centre (half of huPaiPanelWidth 559, rounded) plus a 30
@@ -115,7 +115,7 @@ public class ChaHuUtil
         // First row at y = 185 - 50 = 135; each later row 89 lower (80 row height plus a 9 gap),
         // so row 3 sits at -132.
         int firstY = huPaiHeight +firstHeight;
-        int offsetY = 80+line;
+        int offsetY = 80+rowGap;
 
         HuPaiList huPaiList = HuPaiList.ins();
         // Always four rows, one per seat index 0..3, even when a player has no winning tiles.

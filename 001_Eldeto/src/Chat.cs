@@ -71,9 +71,8 @@ public class Chat : MonoBehaviour
         self = chat;
     }
 
-    public static void HandleChatMsg(WPServer_HALL_UserChat Chat)
+    public static void HandleChatMsg(WPServer_HALL_UserChat msgChat)
     {
-        WPServer_HALL_UserChat msgChat = Chat;
         DebugManager.Log("chat", msgChat._srcUser + "|" + msgChat.ChatString);
 
         // A source id of zero, or one not seated at this table, is logged but never shown in a

@@ -221,7 +221,7 @@ public class ClickLoginBtn : MonoBehaviour {
 					{
 						HallLogic.m_mobile_number = mobileArray[1];
 					}
-					((SUserInfo)(HallLogic.m_selfinfo)).dwUserID = (uint)int.Parse(mobileArray[0]);
+					HallLogic.m_selfinfo.dwUserID = (uint)int.Parse(mobileArray[0]);
                     Dialog.Show(GameMain.Get("verify_msg1"), GotoVerfify);
 					// Returns before the generic error dialog so only the verification prompt is
 					// shown.

@@ -211,8 +211,8 @@ public partial class ClickRoom
             // than 80 players; the first match in list order wins and 0 means none fit.
             if (isServer(gold, eMoneyType) && IsNotLimit(server_id, money) && server_current_count < (server_full_count * 4/5))
             {
-                int id_1 = (ushort)(int.Parse(server_id));
-                Debug.Log(" come in room " + server_name + " roomID " + id_1);
+                int roomId = (ushort)(int.Parse(server_id));
+                Debug.Log(" come in room " + server_name + " roomID " + roomId);
                 return (ushort)(int.Parse(server_id));
             }
         }
@@ -250,8 +250,8 @@ public partial class ClickRoom
                     // the order of serverIDs sets the preference.
                     if (server_current_count < (server_full_count * 95/100))
                     {
-                        int id_1 = (ushort)(int.Parse(server_id));
-                        Debug.Log(" come in room " + server_name + " roomID " + id_1);
+                        int roomId = (ushort)(int.Parse(server_id));
+                        Debug.Log(" come in room " + server_name + " roomID " + roomId);
                         return (ushort)(int.Parse(server_id));
                     }                    
 

@@ -16,7 +16,7 @@ public class Clock : MonoBehaviour
     /// <summary>
     /// One countdown step per second of accumulated frame time.
     /// </summary>
-    private const float TIME_PER_FRAME = 1;
+    private const float SECONDS_PER_STEP = 1;
 
     public UILabel u_Time_Label;
     private float durationTime = 0;
@@ -54,7 +54,7 @@ public class Clock : MonoBehaviour
             durationTime += Time.deltaTime;
             // The accumulator resets to zero, not to the leftover, so each step can run slightly
             // longer than one second.
-            if (durationTime >= TIME_PER_FRAME)
+            if (durationTime >= SECONDS_PER_STEP)
             {
                 durationTime = 0;
                 if (currentTime > 0)

@@ -8,7 +8,7 @@ public class CommonAnimation : MonoBehaviour {
     }
 
 
-    float diceTime = 0;
+    float elapsedTime = 0;
     bool startTimer = false;
 
 	// Use this for initialization
@@ -33,8 +33,8 @@ public class CommonAnimation : MonoBehaviour {
 
         if (startTimer)
         {
-            diceTime += Time.deltaTime;
-            if (diceTime >= 0.1)
+            elapsedTime += Time.deltaTime;
+            if (elapsedTime >= 0.1)
             {
                 Destroy(gameObject);
             }

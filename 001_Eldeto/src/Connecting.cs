@@ -6,7 +6,6 @@ public class Connecting : MonoBehaviour {
 	public UISprite loginWordSprite;
 	public UISprite loadingPic;
 
-	static Dictionary<string, int> bi;
 
 	// Use this for initialization
 	void Start () {
@@ -16,15 +15,13 @@ public class Connecting : MonoBehaviour {
 			case "JYLogin":
 			case "verify":
 			case "PhoneNumberLogin":
-				RegisterOrModify rom=null;
-				rom = this.gameObject.GetComponent<RegisterOrModify>();
+				RegisterOrModify rom = this.gameObject.GetComponent<RegisterOrModify>();
 				if( rom != null)
 				{
 					Destroy(rom);
 				}
 					
-				ClickLoginBtn clickLoginBtn = null;
-				clickLoginBtn = this.gameObject.AddComponent<ClickLoginBtn>();
+				ClickLoginBtn clickLoginBtn = this.gameObject.AddComponent<ClickLoginBtn>();
 				ClickLoginBtn.loginWordSprite = loginWordSprite;
 
 				clickLoginBtn.loadingPic=loadingPic;

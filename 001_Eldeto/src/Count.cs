@@ -96,8 +96,7 @@ public class Count : MonoBehaviour
 
         //再来一局界面上时
         GameUtil.clearData();
-        MsgClientGameEnd reconetMsg = new MsgClientGameEnd();
-        MaJiangGameModule.Instance.SendMsg(reconetMsg);
+        MaJiangGameModule.Instance.SendMsg(new MsgClientGameEnd());
 
         PrepareUtil.autoStart();
 

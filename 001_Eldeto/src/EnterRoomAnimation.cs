@@ -1,7 +1,7 @@
 using UnityEngine;
 
 public class EnterRoomAnimation : MonoBehaviour {
-	private float diceTime = 0;
+	private float elapsedTime = 0;
 	private bool startTimer=true;
 
 	public static TimeOut handler;
@@ -17,11 +17,11 @@ public class EnterRoomAnimation : MonoBehaviour {
 	void Update () {
 		
 		if (startTimer) {
-			diceTime += Time.deltaTime;
+			elapsedTime += Time.deltaTime;
 						
 			// The handler fires once and then the object is destroyed, so the timer does not run
 			// again.
-			if (diceTime >= timeOutTime) {				
+			if (elapsedTime >= timeOutTime) {				
 				if (handler != null) {
 					handler();
 				}
@@ -56,12 +56,12 @@ public class EnterRoomAnimation : MonoBehaviour {
 		}
 		
 		GameObject camera = GameObject.Find("Camera");
-		GameObject playAboveTimePrefab = (GameObject)Resources.Load("Prefabs/hall/EnterRoomAni");
-		enterRoomAnimation = (GameObject)Instantiate(playAboveTimePrefab);
+		GameObject enterRoomAniPrefab = (GameObject)Resources.Load("Prefabs/hall/EnterRoomAni");
+		enterRoomAnimation = (GameObject)Instantiate(enterRoomAniPrefab);
 		
 		enterRoomAnimation.transform.parent = camera.transform;
 
-		enterRoomAnimation.transform.localScale = playAboveTimePrefab.transform.localScale;
+		enterRoomAnimation.transform.localScale = enterRoomAniPrefab.transform.localScale;
 
 		// The z of -110 places it in front of the hall UI under the camera.
 		enterRoomAnimation.transform.localPosition = new Vector3(0,0,-110);

@@ -37,7 +37,7 @@ public class GameTypeInfoUtil {
     /// Run as a coroutine; it only stores the text, and iniGameTypeInfo must be called after it
     /// succeeds.
     /// </summary>
-    internal static  IEnumerator drawYieldInfo()
+    internal static  IEnumerator loadGameTypeXml()
     {
 
 		netError = false;

@@ -8,10 +8,10 @@ using Eldeto.Game.MaJiang.Base;
 public class GameUtil
 {
     /// <summary>
-    /// Minimum seconds between Android back-key dialogs; time2 counts since the last one.
+    /// Minimum seconds between Android back-key dialogs; backKeyTimer counts since the last one.
     /// </summary>
-    public static float time1 = 0.6f;
-    public static float time2 = 0;
+    public static float backKeyInterval = 0.6f;
+    public static float backKeyTimer = 0;
     public static void Init()
     {
         UserHeaderUtil.iniRoomUser();
@@ -39,13 +39,13 @@ public class GameUtil
     }
     public static void Update()
     {
-        time2 += Time.deltaTime;
-        // Back key is only checked on Android, and only once time1 has passed since the last
+        backKeyTimer += Time.deltaTime;
+        // Back key is only checked on Android, and only once backKeyInterval has passed since the last
         // dialog.
         if (UnityEngine.Application.platform == RuntimePlatform.Android &&
-            UnityEngine.Input.GetKey(KeyCode.Escape) && time2 > time1)
+            UnityEngine.Input.GetKey(KeyCode.Escape) && backKeyTimer > backKeyInterval)
         {
-            time2 = 0;
+            backKeyTimer = 0;
             Dialog.Show( GameMain.Get("gaming_exit"), LeaveDialog, "btn_leave", "btn_no");
         }
 

@@ -16,7 +16,7 @@ public class GlobalInit : MonoBehaviour
 	void Start ()
 	{
 		Adaption ();
-		bool isWindow = GameMain.IsQuiet;
+		bool isQuiet = GameMain.IsQuiet;
 		if (Application.loadedLevelName.Equals ("game")) {
 			Debug.Log("startBgMusic");
 			BgMusic = SoundManager.Play("10-0-0-0", SoundType.BG);	
@@ -58,7 +58,7 @@ public class GlobalInit : MonoBehaviour
 	#region 	----- 退出处理 -----
 
 	private void OnApplicationQuit() {
-			((BaseModule)GameMain.Hall).Disconnect ();
+			GameMain.Hall.Disconnect ();
 		PlayerPrefs.DeleteKey ("cache_name");
 		PlayerPrefs.DeleteKey ("cache_password");
 	}

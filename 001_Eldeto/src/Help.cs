@@ -12,7 +12,6 @@ public class Help : MonoBehaviour {
     UILabel inputCount;
     string inputText = string.Empty;
 
-    private static DialogFenrorex.ClickDelegate bx;
     private static string QuestionUrl = "http://feedback.example/Interface/MobileFeedBack.aspx";
 
     void Update()

@@ -34,8 +34,7 @@ public class HuPaiList
 
     public List<HuMaJiangPai> getHuMaJiangPaiList(int userIndex)
     {
-        List<HuMaJiangPai> pais = GamingData.CardPlayers[userIndex].HuPaiList;
-        return pais;
+        return GamingData.CardPlayers[userIndex].HuPaiList;
     }
 
 

@@ -15,14 +15,14 @@ public class LoginOneDayItem : MonoBehaviour {
 		/// </summary>
 		public int DayIndex;//当前显示的是哪天的内容("1","2",...)
 		public bool HasDraw;//当前天的是否已领取
-		public bool IsDrawing;//是否可以领取
+		public bool CanDraw;//是否可以领取
 		public int DrawNumber;//领取数量
 		public DayRewardsInfo(){}
-		public DayRewardsInfo(int dayIndex , bool hasDraw , bool isDrawing , int drawNumber)
+		public DayRewardsInfo(int dayIndex , bool hasDraw , bool canDraw , int drawNumber)
 		{
 			this.DayIndex = dayIndex;
 			this.HasDraw = hasDraw;
-			this.IsDrawing = isDrawing;
+			this.CanDraw = canDraw;
 			this.DrawNumber = drawNumber;
 		}
 	}
@@ -54,7 +54,7 @@ public class LoginOneDayItem : MonoBehaviour {
 			IconSprite.spriteName = "icon_draw_wait";
 			SetShowNumber(info.DrawNumber);
 			// Only a day not yet drawn that can be drawn now gets the animation and the star.
-			if(info.IsDrawing)
+			if(info.CanDraw)
 			{
 				DaySprite.spriteName = "day_" + info.DayIndex + "_cur";
 				IconSprite.spriteName = "anim_icon_1";

@@ -111,9 +111,7 @@ public class MallAndroidHelper
 	private static string GetPostData(GoodsInfo info)
 	{
 
-		string ss = "sortid=" + info.sortid + "&codepayid=" + info.codepayid + "&uid=" + GameMain.CurrentUser.Uid + "&itemid=" + info.itemid + "&chargecount=" + 1 + "&amount=" + info.price + "&systype=android&paytype=" + getAndroidPayType();
-
-		return ss;
+		return "sortid=" + info.sortid + "&codepayid=" + info.codepayid + "&uid=" + GameMain.CurrentUser.Uid + "&itemid=" + info.itemid + "&chargecount=" + 1 + "&amount=" + info.price + "&systype=android&paytype=" + getAndroidPayType();
 
 	}
 

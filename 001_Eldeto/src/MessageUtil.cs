@@ -237,8 +237,7 @@ public class MessageUtil
                              " iRoundGameTime=" + msg.iRoundGameTime +
                              " iTotalGameFee=" + msg.iTotalGameFee +
                              " iTotalGameTime=" + msg.iTotalGameTime);
-            string content = GameMain.Get("recover_money");
-            PopMessageUtil.showPopMessage(content);
+            PopMessageUtil.showPopMessage(GameMain.Get("recover_money"));
         }
         else if (commonMsgBase is WPServer_YouLeftRoom_Score)
         {

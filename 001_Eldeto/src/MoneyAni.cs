@@ -43,10 +43,10 @@ public class MoneyAni : MonoBehaviour
         // Needs an object named "main" in the scene, or this throws.
         GameObject camera = GameObject.Find("main");
         GameObject prafabIcon = (GameObject)Resources.Load("WelraTia/Modules/Tasks/Prefabs/MoneyAni");
-        GameObject anii = (GameObject)GameObject.Instantiate(prafabIcon);
+        GameObject ani = (GameObject)GameObject.Instantiate(prafabIcon);
 
-        anii.transform.parent = camera.transform;
-        anii.transform.localScale = prafabIcon.transform.localScale;
-        anii.transform.localPosition = new Vector3(0, 0, -20);
+        ani.transform.parent = camera.transform;
+        ani.transform.localScale = prafabIcon.transform.localScale;
+        ani.transform.localPosition = new Vector3(0, 0, -20);
     }
 }

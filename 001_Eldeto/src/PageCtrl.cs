@@ -14,15 +14,15 @@ public class PageCtrl : MonoBehaviour {
         {
             return;
         }
-        Transform FindChild;
+        Transform child;
         bool isShow = false;
         for (int i = 0; i < transform.childCount; i++)
         {
             isShow = (i == index);
-            FindChild = transform.GetChild(i).FindChild("show");
-            FindChild.gameObject.SetActive(isShow);
-            FindChild = transform.GetChild(i).FindChild("hide");
-            FindChild.gameObject.SetActive(!isShow);
+            child = transform.GetChild(i).FindChild("show");
+            child.gameObject.SetActive(isShow);
+            child = transform.GetChild(i).FindChild("hide");
+            child.gameObject.SetActive(!isShow);
 
             if (i < Pages.Length && Pages[i] != null)
             {

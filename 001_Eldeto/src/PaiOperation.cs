@@ -517,9 +517,9 @@ public class PaiOperation : MonoBehaviour {
         System.Array.Sort<MaJiangPai>(changedCards, MaJiangPaiDefaultComparer.Instance);
         Change3Cards.ShowChanged3Cards(changedCards);
         GamingData.CardPlayers[(byte)(GamingData.CurrentIdx)].pai.shouzhong.MjList.Sort(MaJiangPaiDefaultComparer.Instance);
-        var sharedPai = ShowOnesPai.Instance;
+        var showOnesPai = ShowOnesPai.Instance;
         for (byte j = 0; j < 4; j++) {
-            sharedPai.showMajiangPai((SitDirection)j, DrawMJPai_Type.drawHand);
+            showOnesPai.showMajiangPai((SitDirection)j, DrawMJPai_Type.drawHand);
         }
         CanOperation = true;
     }
@@ -546,26 +546,26 @@ public class PaiOperation : MonoBehaviour {
         // swap of three and are greyed.
         List<MaJiangPai> shouzhong = GamingData.CardPlayers[(byte)(GamingData.CurrentIdx)].pai.shouzhong.MjList;
         Log("-----------------grey-type:All=" + shouzhong.Count);
-        Dictionary<MaJiangPaiTypes, List<MaJiangPai>> par = new Dictionary<MaJiangPaiTypes, List<MaJiangPai>>(DictionaryMaJiangPaiTypesKeyComparer.Instance);
+        Dictionary<MaJiangPaiTypes, List<MaJiangPai>> bySuit = new Dictionary<MaJiangPaiTypes, List<MaJiangPai>>(DictionaryMaJiangPaiTypesKeyComparer.Instance);
         foreach (MaJiangPai card in shouzhong) {
-            if (!par.ContainsKey(card.MjType)) {
-                par.Add(card.MjType, new List<MaJiangPai>());
+            if (!bySuit.ContainsKey(card.MjType)) {
+                bySuit.Add(card.MjType, new List<MaJiangPai>());
             }
-            par[card.MjType].Add(card);
+            bySuit[card.MjType].Add(card);
         }
         if(GamingData.CardPlayers[(byte)(GamingData.CurrentIdx)].pai.mopai != null) {
             MaJiangPai mopai = GamingData.CardPlayers[(byte)(GamingData.CurrentIdx)].pai.mopai;
-            if (!par.ContainsKey(mopai.MjType)) {
-                par.Add(mopai.MjType, new List<MaJiangPai>());
+            if (!bySuit.ContainsKey(mopai.MjType)) {
+                bySuit.Add(mopai.MjType, new List<MaJiangPai>());
             }
-            par[mopai.MjType].Add(mopai);
+            bySuit[mopai.MjType].Add(mopai);
         }
 
         // 变灰的类型
         List<MaJiangPaiTypes> type = new List<MaJiangPaiTypes>();
-        foreach (var key in par.Keys) {
-            Log("-----------------grey-type:" + key.ToString() + "=" + par[key].Count);
-            if (par[key].Count < 3) {
+        foreach (var key in bySuit.Keys) {
+            Log("-----------------grey-type:" + key.ToString() + "=" + bySuit[key].Count);
+            if (bySuit[key].Count < 3) {
                 Log("-----------------grey-type:" + key.ToString() + "<3");
                 type.Add(key);
             }

@@ -53,18 +53,18 @@ public class PigForceCheck : MonoBehaviour {
     {
         Debug.Log("----PigForceCheck.cs-----CheckPig()---");
 
-        List<MaJiangPai> staticpai = GamingData.CardPlayers[(byte)GamingData.CurrentIdx].pai.shouzhong.MjList;
+        List<MaJiangPai> shouzhong = GamingData.CardPlayers[(byte)GamingData.CurrentIdx].pai.shouzhong.MjList;
 
-        if (staticpai == null)
+        if (shouzhong == null)
             return;
 
         // Counts the distinct suits in the hand plus the drawn tile. Three or more suits marks the
         // pig state.
         Dictionary<MaJiangPaiTypes, bool> paiTypeColors = new Dictionary<MaJiangPaiTypes, bool>();
 
-        for (int i = 0; i < staticpai.Count; i++)
+        for (int i = 0; i < shouzhong.Count; i++)
         {
-            paiTypeColors[staticpai[i].MjType] = true;
+            paiTypeColors[shouzhong[i].MjType] = true;
         }
 
         MaJiangPai newpai = GamingData.CardPlayers[(byte)GamingData.CurrentIdx].pai.mopai;

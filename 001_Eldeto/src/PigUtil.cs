@@ -71,10 +71,10 @@ public class PigUtil : MonoBehaviour
     private static GameObject createPigAni(bool come)
     {
         UnityEngine.Object.Destroy(pigAni);
-        GameObject buttonRoot = (GameObject)GameObject.Find("PanelRoot");
+        GameObject panelRoot = GameObject.Find("PanelRoot");
         GameObject picAniResource = (GameObject)Resources.Load("Prefabs/Game/PigAni");
         GameObject ani = (GameObject)UnityEngine.Object.Instantiate(picAniResource);
-        ani.transform.parent = (Transform)buttonRoot.transform;
+        ani.transform.parent = panelRoot.transform;
         ani.transform.localScale = picAniResource.transform.localScale;
 
         int x = xFrom;
@@ -107,10 +107,10 @@ public class PigUtil : MonoBehaviour
     {
         DebugManager.Log(" createPigHint ");
         UnityEngine.Object.Destroy(pigHint);
-        GameObject buttonRoot = (GameObject)GameObject.Find("PanelRoot");
+        GameObject panelRoot = GameObject.Find("PanelRoot");
         GameObject picAniResource = (GameObject)Resources.Load("Prefabs/Game/AniSprite");
         pigHint = (GameObject)UnityEngine.Object.Instantiate(picAniResource);
-        pigHint.transform.parent = (Transform)buttonRoot.transform;
+        pigHint.transform.parent = panelRoot.transform;
         pigHint.transform.localScale = picAniResource.transform.localScale;
         pigHint.transform.localPosition = new Vector3(-196, -139, -30);
         UISprite pigPic = pigHint.GetComponent<UISprite>();

@@ -15,7 +15,7 @@ public class PopMessage : MonoBehaviour
 
     public bool come;
 
-    private float diceTime;
+    private float holdTime;
     private bool startTimer;
 
     void Start()
@@ -28,10 +28,10 @@ public class PopMessage : MonoBehaviour
     {
         if (startTimer)
         {
-            diceTime += Time.deltaTime;
+            holdTime += Time.deltaTime;
             // After a 5 s hold, the same tween is reversed so the banner slides back out. The next
             // TweenStop then destroys it because come is false.
-            if (diceTime >= 5f)
+            if (holdTime >= 5f)
             {
                 TweenPosition tween = this.GetComponent<TweenPosition>();
 

@@ -23,11 +23,11 @@ public class PopMessageUtil
     public static void showPopMessage(string message, GameObject rootPanel)
     {
         UnityEngine.Object.Destroy(popMessageObject);
-        GameObject rootPage = (GameObject)GameObject.Find("PopMsgPanel");
-        GameObject buttonRes = (GameObject)Resources.Load("Prefabs/Game/PopMessage");
-        popMessageObject = (GameObject)UnityEngine.Object.Instantiate(buttonRes);
-        popMessageObject.transform.parent = (Transform)rootPage.transform;
-        popMessageObject.transform.localScale = buttonRes.transform.localScale;
+        GameObject rootPage = GameObject.Find("PopMsgPanel");
+        GameObject popMessageRes = (GameObject)Resources.Load("Prefabs/Game/PopMessage");
+        popMessageObject = (GameObject)UnityEngine.Object.Instantiate(popMessageRes);
+        popMessageObject.transform.parent = rootPage.transform;
+        popMessageObject.transform.localScale = popMessageRes.transform.localScale;
         popMessageObject.transform.localPosition = new Vector3(30, 30, -100);
         Transform labelTransform = popMessageObject.transform.Find("Label");
         UILabel label = labelTransform.GetComponent<UILabel>();
@@ -43,7 +43,7 @@ public class PopMessageUtil
 
     public static void showPopMessage(string message)
     {
-        GameObject panelRoot = (GameObject)GameObject.Find("PanelRoot");
+        GameObject panelRoot = GameObject.Find("PanelRoot");
         showPopMessage(message, panelRoot);
     }
 }

@@ -21,8 +21,8 @@ public class PopPai : MonoBehaviour
     public static void Show(SitDirection direction, MaJiangPai pai)
     {
         Vector3 From = new Vector3(0, 0, 0);
-        Vector3 MJRotate = new Vector3(0, 0, 0);
-        Vector3 BgRotate = new Vector3(0, 0, 0);
+        Vector3 BgRotation = new Vector3(0, 0, 0);
+        Vector3 MJOffset = new Vector3(0, 0, 0);
 
         Orientation theDir = GamingData.translateTheDir(direction);
 
@@ -31,28 +31,26 @@ public class PopPai : MonoBehaviour
             case Orientation.Self:
                 From = new Vector3(-320, -90, -30);
 
-                MJRotate =  new Vector3(0, 0, 0);
-                // This vector is used as the MJ child's local position, a small offset, not as a
-                // rotation.
-                BgRotate = new Vector3(0, 10, -0.001f);
+                BgRotation =  new Vector3(0, 0, 0);
+                MJOffset = new Vector3(0, 10, -0.001f);
                 break;
             case Orientation.Right:
                 From = new Vector3(320, 70, -30);
 
-                MJRotate = new Vector3(0, 180, 0);
-                BgRotate = new Vector3(0, 10, -0.001f);
+                BgRotation = new Vector3(0, 180, 0);
+                MJOffset = new Vector3(0, 10, -0.001f);
                 break;
             case Orientation.Against:
                 From = new Vector3(-215, 110, -30);
 
-                MJRotate = new Vector3(0, 180, 180);
-                BgRotate = new Vector3(0, -10, -0.001f);
+                BgRotation = new Vector3(0, 180, 180);
+                MJOffset = new Vector3(0, -10, -0.001f);
                 break;
             case Orientation.Left: 
                 From = new Vector3(-320, 70, -30);
 
-                MJRotate = new Vector3(0, 0, 0);
-                BgRotate = new Vector3(0, 10, -0.001f);
+                BgRotation = new Vector3(0, 0, 0);
+                MJOffset = new Vector3(0, 10, -0.001f);
                 break;
         }
 
@@ -66,11 +64,11 @@ public class PopPai : MonoBehaviour
         obj.transform.localScale = new Vector3(1f, 1f, 1f);
         obj.transform.localPosition = From;
         // The per-seat rotation turns the Bg child, while the tile sprite is only offset.
-        obj.transform.FindChild("Bg").Rotate(MJRotate);
+        obj.transform.FindChild("Bg").Rotate(BgRotation);
 
         //改变牌的位置
         Transform MJTransform = obj.transform.FindChild("MJ");
-        MJTransform.localPosition = BgRotate;
+        MJTransform.localPosition = MJOffset;
 
         MJTransform.GetComponent<UISprite>().spriteName = pai.getSpriteName();
 

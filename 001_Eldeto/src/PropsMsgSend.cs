@@ -17,8 +17,7 @@ class PropsMsgSend
 	}
 	public static void SEND_MSG_USER_ITEM_REQ()
 	{
-		WPServer_UserItemReq req = new WPServer_UserItemReq();
-		Send(req);
+		Send(new WPServer_UserItemReq());
 	}
 	public static void SEND_MSG_USE_ITEM_REQ(int itemid,int param1,int param2)
 	{

@@ -354,15 +354,15 @@ class PropsUI : MonoBehaviour
 			propsNameSprite.MakePixelPerfect();
 
 			Transform price = 		g.transform.FindChild("price/p1");
-			Transform priceunit = 	g.transform.FindChild("price/p2");
-			Transform priceten = 	g.transform.FindChild("price/p3");
+			Transform priceten = 	g.transform.FindChild("price/p2");
+			Transform priceunit = 	g.transform.FindChild("price/p3");
 			// Pads the price to three digits so all three sprites read a digit: 5 becomes 115 with
 			// only p3 shown, 45 becomes 145 with p2 and p3 shown.
 			int pr = item.price;
 			if(item.price<10)
 			{
 				price.gameObject.SetActive(false);
-				priceunit.gameObject.SetActive(false);
+				priceten.gameObject.SetActive(false);
 				pr+=10;
 			}
 			// Also true for prices below 10, so those get both 10 and 100 added.
@@ -372,8 +372,8 @@ class PropsUI : MonoBehaviour
 				pr+=100;
 			}
 			price.GetComponent<UISprite>().spriteName=pr.ToString()[0].ToString();
-			priceunit.GetComponent<UISprite>().spriteName=pr.ToString()[1].ToString();
-			priceten.GetComponent<UISprite>().spriteName=pr.ToString()[2].ToString();
+			priceten.GetComponent<UISprite>().spriteName=pr.ToString()[1].ToString();
+			priceunit.GetComponent<UISprite>().spriteName=pr.ToString()[2].ToString();
 
 			g.transform.parent = TPropsItem.transform.parent;
 			g.transform.localScale = new Vector3(1, 1, 1);

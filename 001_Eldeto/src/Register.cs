@@ -302,7 +302,7 @@ public class Register : MonoBehaviour
         }
 
 
-        checkVIPItemModify();
+        checkInfoModify();
 		if (!isModifyUsername && !isModifyNickname && !isModifySex) {
 				Dialog.Show(GameMain.Get("modify_info_prompt7"),(bool isOK)=>{return;}, true);
 				return;
@@ -334,7 +334,7 @@ public class Register : MonoBehaviour
 
     private void BackToHall()
     {
-        checkVIPItemModify();
+        checkInfoModify();
         if (isModifyUsername || isModifyNickname || isModifySex)
         {
             Dialog.Show(GameMain.Get("modify_info_prompt1"), ClickBtnLeave, false);
@@ -346,7 +346,7 @@ public class Register : MonoBehaviour
         }
     }
 
-    private void checkVIPItemModify()
+    private void checkInfoModify()
     {
         if (!GameMain.Username.Equals(u_login.text))
         {

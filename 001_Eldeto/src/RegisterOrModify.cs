@@ -357,7 +357,7 @@ public class RegisterOrModify : MonoBehaviour
         if (isOK)
         {
             // Flag read by other screens to know the initial password was changed.
-            GameMain.HasModifyInitialPW = string.Format("hasModify");
+            GameMain.HasModifyInitialPW = "hasModify";
             GameMain.LoadScenes("RegisterInfo");
         }
     }

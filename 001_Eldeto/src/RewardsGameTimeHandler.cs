@@ -488,21 +488,21 @@ public class RewardsGameTimeHandler : MonoBehaviour
             seconds = 0;
         }
 
-        int hourSeconds = 0;
+        int hours = 0;
         int minutes = seconds / 60;
         seconds %= 60;
 
         if (minutes > 60)
         {
-            hourSeconds = minutes / 60;
+            hours = minutes / 60;
             minutes = minutes % 60;
         }
 
         TimeLabel.text = minutes.ToString().PadLeft(2, '0') + ":" + seconds.ToString().PadLeft(2, '0');
 
-        if (hourSeconds > 0)
+        if (hours > 0)
         {
-            TimeLabel.text = hourSeconds.ToString().PadLeft(2, '0') + ":" + TimeLabel.text;
+            TimeLabel.text = hours.ToString().PadLeft(2, '0') + ":" + TimeLabel.text;
         }
     }
 

@@ -61,7 +61,7 @@ public class RewardsLoginPanel : RewardsPopPanelBase
                     Debug.LogError("-----RewardsLoginPanel.cs----data.focusday=" + data.focusday + "----Accepted=true");
                     return false;
                 }
-                itemList[i].IsDrawing = true;
+                itemList[i].CanDraw = true;
                 PrizeNum = itemList[i].DrawNumber;
             }
         }

@@ -162,7 +162,7 @@ public class RootPanel : MonoBehaviour
         listRoomInfo();
         
         //请求房间数据成功
-        yield return StartCoroutine(GameTypeInfoUtil.drawYieldInfo());
+        yield return StartCoroutine(GameTypeInfoUtil.loadGameTypeXml());
         drawBoardInfo();
         
         //如果不是游客，就不显示亮灯
@@ -239,14 +239,14 @@ public class RootPanel : MonoBehaviour
         Debug.Log("list server HallLogic.serverlist.Count  " + HallLogic.serverlist.Count);
         // Each entry needs at least five fields, and fields 2–4 must be integers, or int.Parse
         // throws.
-        foreach (string[] b in HallLogic.serverlist)
+        foreach (string[] server in HallLogic.serverlist)
         {
-            string b1 = b[0];
-            string b2 = b[1];
-            int b3 = int.Parse(b[2]);
-            int b4 = int.Parse(b[3]);
-            ServerNode.EMoneyType eTy = (ServerNode.EMoneyType)(int.Parse(b[4]));
-            Debug.Log("list server   id " + b1 + " name " + b2 + " user " + b3 + " maxUser " + b4 + "  eMoneyType " + eTy);
+            string id = server[0];
+            string serverName = server[1];
+            int users = int.Parse(server[2]);
+            int maxUsers = int.Parse(server[3]);
+            ServerNode.EMoneyType moneyType = (ServerNode.EMoneyType)(int.Parse(server[4]));
+            Debug.Log("list server   id " + id + " name " + serverName + " user " + users + " maxUser " + maxUsers + "  eMoneyType " + moneyType);
         }
     }
 
@@ -476,16 +476,16 @@ public class RootPanel : MonoBehaviour
     {
         // The unused digit slots times 16 px each. For 123 that is (8 − 3) × 16 = 80, so centring
         // moves the number 40 and right alignment moves it 80.
-        int imageWitdh = (numberCount - number.ToString().Length) * numberPicWidth;
+        int freeWidth = (numberCount - number.ToString().Length) * numberPicWidth;
         int xOffset = 0;
         if (alignType == Align.center)
         {
             DebugManager.Log(" setAlign center " + xOffset);
-            xOffset = imageWitdh / 2;
+            xOffset = freeWidth / 2;
         }
         else if (alignType == Align.right)
         {
-            xOffset = imageWitdh;
+            xOffset = freeWidth;
         }
         // Left alignment and a full 8-digit number leave the position unchanged.
         if (xOffset > 0)

@@ -32,7 +32,7 @@ public class Speak : MonoBehaviour {
 
     public static void Show(string str, SitDirection direction)
     {
-        GameObject unuse = null;
+        GameObject oldBubble = null;
         // Maps the network seat to a screen position relative to the local player, so the bubble
         // is drawn beside the right avatar.
         Orientation dir = GamingData.translateTheDir(direction);
@@ -44,28 +44,28 @@ public class Speak : MonoBehaviour {
         switch (dir)
         {
             case Orientation.Self:
-                unuse = Self;
+                oldBubble = Self;
                 childObjName = isGaming ? "game_self" : "pre_self";
                 break;
             case Orientation.Right:
-                unuse = Right;
+                oldBubble = Right;
                 childObjName = isGaming ? "game_right" : "pre_right";
                 break;
             case Orientation.Against:
-                unuse = Against;
+                oldBubble = Against;
                 childObjName = isGaming ? "game_against" : "pre_against";
                 break;
             case Orientation.Left:
-                unuse = Left;
+                oldBubble = Left;
                 childObjName = isGaming ? "game_left" : "pre_left";
                 break;
         }
 
         // The previous bubble may already have destroyed itself; Unity treats a destroyed object
         // as null here, so it is skipped.
-        if (unuse != null)
+        if (oldBubble != null)
         {
-            Destroy(unuse);
+            Destroy(oldBubble);
         }
 
         GameObject instance = Instantiate(Resources.Load("Prefabs/Game/Speak", typeof(GameObject))) as GameObject;

@@ -8,15 +8,15 @@ public class StringUtil
 	private static readonly System.Security.Cryptography.RNGCryptoServiceProvider secureRandom = new System.Security.Cryptography.RNGCryptoServiceProvider();
 
 	public static string unicodeToUTF8(string str) {
-		System.Text.Encoding unicodeUrl = System.Text.Encoding.Default;
-		System.Text.Encoding utf8Url = System.Text.Encoding.GetEncoding("utf-8");
+		System.Text.Encoding defaultEncoding = System.Text.Encoding.Default;
+		System.Text.Encoding utf8Encoding = System.Text.Encoding.GetEncoding("utf-8");
 
-		byte[] temp= unicodeUrl.GetBytes (str);
+		byte[] bytes= defaultEncoding.GetBytes (str);
 
-		byte[] v_temp = System.Text.Encoding.Convert (unicodeUrl,utf8Url, temp);
+		byte[] utf8Bytes = System.Text.Encoding.Convert (defaultEncoding,utf8Encoding, bytes);
 
 
-		return utf8Url.GetString(v_temp);  
+		return utf8Encoding.GetString(utf8Bytes);  
 
 	}
 
@@ -90,9 +90,7 @@ public class StringUtil
 
 		input += "                                 " ;
 
-		string showString = input.Substring(0 ,length - (realLength - strLength)) ;
-
-		return showString ;
+		return input.Substring(0 ,length - (realLength - strLength)) ;
 	}
 
 

@@ -99,10 +99,10 @@ public class Task : MonoBehaviour
     #region interActive
     void sendGetPrizeMsg(int taskID)
     {
-        WPServer_Task_FetchPrise_Req get = new WPServer_Task_FetchPrise_Req();
-        get.dwUserID = (uint)TaskUtil.userID;
-        get.iTaskID = taskID;
-        HallModule.Singleton.SendMsg((object)get, 100);
+        WPServer_Task_FetchPrise_Req req = new WPServer_Task_FetchPrise_Req();
+        req.dwUserID = (uint)TaskUtil.userID;
+        req.iTaskID = taskID;
+        HallModule.Singleton.SendMsg(req, 100);
         DebugManager.Log(" sendGetPrizeMsg taskID=" + taskID);
     }
     #endregion
@@ -223,17 +223,17 @@ public class Task : MonoBehaviour
         aniObject.transform.localPosition = new Vector3(index * LifeWidth + offset, 0, 0);
 
         GameObject prefab = (GameObject)Resources.Load("WelraTia/Modules/Tasks/Prefabs/LifeTaskData");
-        int offsetX = 54;
-        int offsetY = 77;
-        int offsetDistanceX = 40;
-        int offsetDistanceY = 160;
+        int offsetY = 54;
+        int offsetX = 77;
+        int offsetDistanceY = 40;
+        int offsetDistanceX = 160;
         // Six slots in two rows of three: x at -237, 0 and 237, y at 94 and -94.
-        int[,] positionArray = new int[,]{	{-(offsetY + offsetDistanceY), (offsetX + offsetDistanceX)},
-										{0, (offsetX + offsetDistanceX)},
-										{(offsetY + offsetDistanceY), (offsetX + offsetDistanceX)},
-										{-(offsetY + offsetDistanceY), -(offsetX + offsetDistanceX)},
-										{0, -(offsetX + offsetDistanceX)},
-										{(offsetY + offsetDistanceY), -(offsetX + offsetDistanceX)}
+        int[,] positionArray = new int[,]{	{-(offsetX + offsetDistanceX), (offsetY + offsetDistanceY)},
+										{0, (offsetY + offsetDistanceY)},
+										{(offsetX + offsetDistanceX), (offsetY + offsetDistanceY)},
+										{-(offsetX + offsetDistanceX), -(offsetY + offsetDistanceY)},
+										{0, -(offsetY + offsetDistanceY)},
+										{(offsetX + offsetDistanceX), -(offsetY + offsetDistanceY)}
 										};
 
         // Rounds up: 7 tasks make 2 pages. With no tasks this is 0 and page 0 is drawn empty.
@@ -400,8 +400,8 @@ public class Task : MonoBehaviour
     {
         // The clicked sprite sits two levels below the page item that is the key in taskMap;
         // changing the prefab's hierarchy breaks this lookup.
-        GameObject gameObject = obj.transform.parent.parent.gameObject;
-        TaskData taskData = taskMap[gameObject];
+        GameObject taskObject = obj.transform.parent.parent.gameObject;
+        TaskData taskData = taskMap[taskObject];
         DebugManager.Log(" get " + taskData.TaskTitle);
         messageTime = 0f;
 
@@ -466,8 +466,8 @@ public class Task : MonoBehaviour
     void dayGet(GameObject obj)
     {
         // The day claim button is a direct child of its row, one level less than in get.
-        GameObject gameObject = obj.transform.parent.gameObject;
-        TaskData taskData = taskMap[gameObject];
+        GameObject taskObject = obj.transform.parent.gameObject;
+        TaskData taskData = taskMap[taskObject];
 
         if (taskData.iTaskState == (int)TaskData.UserTaskStatus.COMPLETE)
         {
@@ -607,8 +607,7 @@ public class Task : MonoBehaviour
         if (true == Application.loadedLevelName.Equals(TaskUtil.TaskSceneName))
         {
             GameObject obj = GameObject.Find("task");
-            Task task = obj.GetComponent<Task>();
-            return task;
+            return obj.GetComponent<Task>();
         }
         else
         {

@@ -33,10 +33,10 @@ public class TaskUtil : MonoBehaviour
 
         clickButton = true;
 
-        WPServer_Task_Userinfo_Req u_WPResp = new WPServer_Task_Userinfo_Req();
-        u_WPResp.wGameID = (ushort)gameID;
-        u_WPResp.dwUserID = (uint)userID;
-        HallModule.Singleton.SendMsg(u_WPResp, 100);
+        WPServer_Task_Userinfo_Req stateReq = new WPServer_Task_Userinfo_Req();
+        stateReq.wGameID = (ushort)gameID;
+        stateReq.dwUserID = (uint)userID;
+        HallModule.Singleton.SendMsg(stateReq, 100);
 
     }
 

@@ -17,7 +17,7 @@ public class TopBar : MonoBehaviour {
     /// <summary>
     /// Ticks of the last battery read; one tick is 100 ns.
     /// </summary>
-    private static long _LastGetPlatform = 0;
+    private static long _LastGetPower = 0;
 
     private static UILabel _Score;
     private static int _Remain= 0;
@@ -179,13 +179,13 @@ public class TopBar : MonoBehaviour {
     void SetPlatformInfo()
     {
         // 100,000,000 ticks is 10 seconds, so the battery is read at most once every 10 s.
-        if (DateTime.Now.Ticks - _LastGetPlatform < 100000000)
+        if (DateTime.Now.Ticks - _LastGetPower < 100000000)
         {
             return;
         }
 
         SetPower(PlatformHelper.GetPower());
-        _LastGetPlatform = DateTime.Now.Ticks;
+        _LastGetPower = DateTime.Now.Ticks;
     }
 
     void HideTopBar()

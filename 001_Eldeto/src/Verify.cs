@@ -96,9 +96,9 @@ public class Verify : MonoBehaviour
         // handled.
         if (item.idMain == Pub.MAIN_CLT2HALL && item.idSub == 17)
         {
-            WPServer_Bind_Mobile_Resp m_reslut = (WPServer_Bind_Mobile_Resp)item.msg;
+            WPServer_Bind_Mobile_Resp resp = (WPServer_Bind_Mobile_Resp)item.msg;
             string message = string.Empty;
-            if (m_reslut.bSuccess == 1)
+            if (resp.bSuccess == 1)
             {
                 //验证成功
                 message = GameMain.Get("verify_msg6");
@@ -106,7 +106,7 @@ public class Verify : MonoBehaviour
             else
             {
                 //验证失败
-                message = m_reslut.ResultInfo;
+                message = resp.ResultInfo;
             }
             Dialog.Show(message);
         }

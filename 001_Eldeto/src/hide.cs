@@ -7,21 +7,21 @@ public class hide : MonoBehaviour {
     float allTime = 3;
     float durationTime = 0;
     public GameObject gb;
-    UISprite peng;
+    UISprite sprite;
 
     void Start()
     {
-        peng = gb.GetComponent<UISprite>();
+        sprite = gb.GetComponent<UISprite>();
     }
 
     void Update()
     {
         durationTime += Time.deltaTime;
 
-        if (durationTime < allTime && peng != null)
+        if (durationTime < allTime && sprite != null)
         {
             // The fade is per second, so the sprite is gone after allTime at any frame rate.
-            peng.alpha -= Time.deltaTime / allTime;
+            sprite.alpha -= Time.deltaTime / allTime;
         }
     }
 }

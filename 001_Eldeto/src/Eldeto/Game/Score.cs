@@ -272,7 +272,7 @@ namespace Eldeto.Game
         /// </summary>
         private static string[] getNumbers(string score)
         {
-            string str = score.ToString();
+            string str = score;
             int length = str.Length;
             string[] numbers = new string[length];
             for (int i = 0; i < length; i++)

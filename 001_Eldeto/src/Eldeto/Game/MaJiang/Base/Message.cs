@@ -51,8 +51,7 @@ namespace Eldeto.Game.MaJiang.Base
 		public override bool Pack(byte[] buff, ref int offset)
 		{
 			PackUtility.PackInto<uint>('I',m_EndType,buff,ref offset);
-			string cmdstr = MjBaseResult.Dumps(m_HuRstList);
-			PackUtility.PackString('H',cmdstr,buff,ref offset);
+			PackUtility.PackString('H',MjBaseResult.Dumps(m_HuRstList),buff,ref offset);
 			byte ci = 0;
 			// Counts are cast to byte, so more than 255 hands or piles would wrap and
 			// desynchronise the reader; both arrays must be non-null here.

@@ -977,7 +977,7 @@ namespace Eldeto.Game.MaJiang.Base
 			
 			
 			// drawing shou pai, count: 13, 10, 7, 4, 1
-			float mjShouPaiWidth = 4; // interval
+			float mjPaiInterval = 4; // interval
 			float mjPaiWidth = 34; // width of mj pai
 			float mjPaiHeight = 8; // height of mj pai
 			
@@ -1009,7 +1009,7 @@ namespace Eldeto.Game.MaJiang.Base
 				if (i == mjPaiList.Count - 1) {
 					x -= mjPaiWidth / 2;
 				} else {
-					x -= mjPaiWidth / 2 - mjShouPaiWidth;
+					x -= mjPaiWidth / 2 - mjPaiInterval;
 				}
 				
 			}
@@ -1040,7 +1040,7 @@ namespace Eldeto.Game.MaJiang.Base
 				objSprite.transform.localScale = moPai_obj_against.transform.localScale;
 				objSprite.MakePixelPerfect();
 				
-				x -= mjShouPaiWidth + mjPaiWidth/2;
+				x -= mjPaiInterval + mjPaiWidth/2;
 				
 			}
 			else{
@@ -1390,13 +1390,13 @@ namespace Eldeto.Game.MaJiang.Base
 			
 			float mjPaiInterval = 5;
 			float mjPaiWidth = 28;
-			float offsetXInit = 0;
+			float offsetYInit = 0;
 			
 			// Hand backs step 14+9 = 23 each down the column. The last one steps the full 14, so y
-			// ends at its lower edge. offsetXInit is 0, so there is no extra gap after the claimed
+			// ends at its lower edge. offsetYInit is 0, so there is no extra gap after the claimed
 			// sets.
 			for (int i = 0; i < mjPaiList.Count; i++) {
-				if (i == 0) y -= offsetXInit; // starting from peng/ming gang pai
+				if (i == 0) y -= offsetYInit; // starting from peng/ming gang pai
 				
 				GameObject obj = new GameObject();
 				obj.name = "left_shouzhongPai";
@@ -1690,7 +1690,7 @@ namespace Eldeto.Game.MaJiang.Base
 				rightPengMjPaiList.Clear();
 				
 				// peng pai interval
-				float radius = 1;
+				float interval = 1;
 				for(int i = 0; i < pengGangCount; i++)
 				{
 					
@@ -1797,11 +1797,11 @@ namespace Eldeto.Game.MaJiang.Base
 							
 								if (fromWhere == Orientation.Right) {
 									pengpaiThree.transform.localPosition = new Vector3 (x + 3, y - 1, -1);
-									y += pengOffset + pengWidth / 2 + radius;
+									y += pengOffset + pengWidth / 2 + interval;
 									x -= pengRaise;
 								}else {
 									pengpaiThree.transform.localPosition = new Vector3 (x + 3, y, -1);
-									y += pengOffset + pengHeight / 2 + radius;
+									y += pengOffset + pengHeight / 2 + interval;
 								}
 								
 								
@@ -1914,7 +1914,7 @@ namespace Eldeto.Game.MaJiang.Base
 								
 								gangFourSprite.MakePixelPerfect();
 								
-								y += radius + pengHeight / 2;
+								y += interval + pengHeight / 2;
 								
 								if (pengType == PengGangType.anGang) { //moving down
 									x -= 3;
@@ -1930,10 +1930,10 @@ namespace Eldeto.Game.MaJiang.Base
 			// drawing shou pai, count: 13, 10, 7, 4, 1
 			float mjPaiInterval = 5;
 			float mjPaiWidth = 28;
-			float offsetXInit = 3;
+			float offsetYInit = 3;
 			// Hand backs step 14+9 = 23 upward, starting 3 above the claimed sets.
 			for (int i = 0; i < mjPaiList.Count; i++) {
-				if (i == 0) y += offsetXInit; // starting from peng/ming gang pai
+				if (i == 0) y += offsetYInit; // starting from peng/ming gang pai
 				
 				GameObject obj = new GameObject();
 				obj.name = "shouzhongPai";

@@ -598,10 +598,10 @@ namespace Eldeto.Game.Utility.Convert
                 end = end < data.Length ? end : data.Length;
             }
             // Counting stops at the first "ub" bytes when present.
-            int guildMemberEndPos = PickleUtility.FindBytesIndex(data, start, end, PackUtility.STR_ENCODING.GetBytes("ub"));
-            if (guildMemberEndPos >= 0)
+            int listEndPos = PickleUtility.FindBytesIndex(data, start, end, PackUtility.STR_ENCODING.GetBytes("ub"));
+            if (listEndPos >= 0)
             {
-                end = guildMemberEndPos;
+                end = listEndPos;
             }
             int findCount = 0;
             for (int i = start; i < end; )
