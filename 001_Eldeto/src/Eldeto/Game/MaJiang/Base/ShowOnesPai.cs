@@ -246,7 +246,7 @@ namespace Eldeto.Game.MaJiang.Base
 		/// <param name="inDeskPos">In desk position.</param>
 		private static GameObject getDeskGameObj(float[] inDeskPos){
 			
-			// added code: added a panel object to control mj panel
+			// a panel object to control the mj panel
 			GameObject deskObj = new GameObject ();
 			deskObj.AddComponent<UIPanel> ();
 			
@@ -719,7 +719,7 @@ namespace Eldeto.Game.MaJiang.Base
 				selfDachuList.Add(obj);
 			}
 			
-			// update below: adjust the position of the mj pai rows, making it nearby "center" of desk [ so that the icon looks good]
+			// adjust the position of the mj pai rows, making it nearby "center" of desk [ so that the icon looks good]
 			
 			// x is half of the width of the mj cards
 			x = (mjPaiWidth * perLineCount - interval * (perLineCount - 1)) / 2;
