@@ -382,12 +382,11 @@ namespace Eldeto.Common
         WPServer_ServerListRet msg = (WPServer_ServerListRet)obj;
 
         int c = 0;
-        int count = 0;
 
         // Clamps the server's count to what the fixed listInfo buffer can hold, so a count larger
         // than the buffer never reads past it. If the field is not found or is not a value type,
         // FixedBufferBytes gives int.MaxValue and only msg.count limits the loop.
-        count = Math.Min(msg.count, FixedBufferBytes(typeof(WPServer_ServerListRet), "listInfo") / sizeof(ServerNode));
+        int count = Math.Min(msg.count, FixedBufferBytes(typeof(WPServer_ServerListRet), "listInfo") / sizeof(ServerNode));
         byte* pByte = msg.listInfo;
         ServerNode* pNode = (ServerNode*)pByte;
         Debug.Log(sizeof(ServerNode));
