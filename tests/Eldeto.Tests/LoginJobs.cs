@@ -109,6 +109,7 @@ namespace Eldeto.Tests
         {
             EnterLobby();
             Expect("CoinLabel label=\"123456\"");
+            Expect("RootPanel/g3/label sprite="); // the boards come with the room configuration, after the coins
             string screen = Screen();
             Assert.Contains("UserName label=\"卡罗尔\"", screen);
             Assert.Contains("header sprite=\"female\"", screen);
